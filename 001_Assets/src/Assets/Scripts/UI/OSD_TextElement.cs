@@ -1,0 +1,11 @@
+using System;
+using UnityEngine; 
+
+[System.Serializable]
+public class OSD_TextElement  {
+
+	
+ public GameObject go;
+ public GUIText guiText;
+	
+}

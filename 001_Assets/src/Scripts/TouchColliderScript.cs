@@ -1,0 +1,6 @@
+using UnityEngine;
+public class TouchColliderScript : MonoBehaviour
+{
+    public int id;
+    public BrickData brick;
+}

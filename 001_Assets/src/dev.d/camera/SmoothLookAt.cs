@@ -1,0 +1,9 @@
+using UnityEngine;
+
+[System.Serializable]
+public class SmoothLookAt
+    : MonoBehaviour {
+    public virtual void Main() {
+    }
+
+}

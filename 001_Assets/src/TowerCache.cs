@@ -392,3 +392,6 @@ public class TowerStateCache : MonoBehaviour
 		IOUtil.IOU_CloseFile();
 	}
 }
+
+// TowerStateCache.towerMain slots: 1 holds the tower after the move (GameFlow stores it once the tower has settled)
+public enum TowerCacheStates { POSTTRANS = 1 }

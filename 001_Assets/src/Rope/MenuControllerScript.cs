@@ -900,11 +900,11 @@ public class MenuControllerScript : MonoBehaviour
 	{
 	}
 	
-	public virtual void OnlineConfirmUserExistCallback()
+	public virtual void OnlineConfirmUserExistCallback(bool userFound)
 	{
 	}
 	
-	public virtual void OnlineFindSpecifiedOpponentCallback()
+	public virtual void OnlineFindSpecifiedOpponentCallback(bool opponentFound)
 	{
 	}
 	

@@ -711,7 +711,7 @@ public class GUIFriendsListScript : MonoBehaviour {
 	{
 		int iDest;
 		
-		if(ProfileManager.HaveFriendID(pPages[iPageIndex].friendIDs[iIndex]) != -1)
+		if(ProfileManager.HaveFriendID(pPages[iPageIndex].friendIDs[iIndex]))
 		{
 			ProfileManager.RemoveFriend(pPages[iPageIndex].friendIDs[iIndex]);
 			StatLog.LogStat(EStatItem.FRIEND_DELETED);

@@ -59,10 +59,10 @@ public class GameFlow : MonoBehaviour
 	public static Intro intro;
 
 	[NonSerialized]
-	public static ExtractPhase extract;
+	public static e extract;
 
 	[NonSerialized]
-	public static TransitionPhase transition;
+	public static ReplacePrepare transition;
 
 	[NonSerialized]
 	public static Replace replace;
@@ -107,8 +107,8 @@ public class GameFlow : MonoBehaviour
 		brickSelect = (BrickSelect)GetComponent(typeof(BrickSelect));
 		dragRigidbody = (DragRigidbody)GetComponent(typeof(DragRigidbody));
 		intro = (Intro)GetComponent(typeof(Intro));
-		extract = (ExtractPhase)GetComponent(typeof(ExtractPhase));
-		transition = (TransitionPhase)GetComponent(typeof(TransitionPhase));
+		extract = (e)GetComponent(typeof(e));
+		transition = (ReplacePrepare)GetComponent(typeof(ReplacePrepare));
 		replace = (Replace)GetComponent(typeof(Replace));
 		topple = (Topple)GetComponent(typeof(Topple));
 		topple.gravDest = -9.81f;

@@ -74,7 +74,7 @@ public class UITextObject : UIObject
 	[System.NonSerialized]
 	public static string deferred_text = string.Empty;
 	
-	public UITextObject( Rect position, string text, TextStyle style, bool editable, int keyboardInUse )
+	public UITextObject( Rect position, string text, TextStyle style, bool editable = false, int keyboardInUse = 0 )
 	{
 		m_position   = Controls.ConvertRectToScreenResolution(position);
 		

@@ -20,6 +20,21 @@ public class VerticalScrollList : UIObject {
         SetupItems(itemSpacing);  
     }
      
+    // A list of text lines (Leaderboard, the credits): one UITextObject per text, itemDimensions being the first line's area.
+    public VerticalScrollList(Rect listArea, string[] texts, TextStyle style, TextAnchor anchor, Rect itemDimensions, float itemSpacing)
+    {
+        m_position = Controls.ConvertRectToScreenResolution(listArea);
+        items = new UIObject[texts.Length];
+        m_totalNumberItems = texts.Length;
+        for (int i = 0; i < m_totalNumberItems; ++i)
+        {
+            UITextObject text = new UITextObject(itemDimensions, texts[i], style);
+            text.m_anchor = anchor;
+            items[i] = text;
+        }
+        SetupItems(itemSpacing);
+    }
+     
  void SetupItems (float itemSpacing)  
     {  
         for( int i = 0; i < m_totalNumberItems; ++i) 

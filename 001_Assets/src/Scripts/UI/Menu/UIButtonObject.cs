@@ -30,6 +30,7 @@ public class UIButtonObject : UIObject {
 	public Vector2 m_vPulseScale;	///< Scale factor when pulsing
 	public float m_fPulseSize;		///< Size of pulse animation
 	public bool m_inputAllowed;		///< Can the button take input?
+	public static class TransitionState { public const int IDLE = 0; }	///< m_transitionState: 0 out, 4 fully in
 	
 	public UIButtonObject() : base() {
 		m_enabled = false;
@@ -139,9 +140,9 @@ public class UIButtonObject : UIObject {
 	}
 	/*!	\param position Mark button as transitioning out to be removed or not.
 		*/
-	public virtual void SetTransitioningOut(bool flag) {
-		m_transitioningOut = flag;
-		if (flag) {
+	public virtual void SetTransitioningOut(bool isTransitioningOut) {
+		m_transitioningOut = isTransitioningOut;
+		if (isTransitioningOut) {
 			m_transitionDelayTimer = 0;
 		}
 	}
@@ -400,3 +401,7 @@ public class UIButtonObject : UIObject {
 		m_textObject.SetText(text);
 	}
 }
+
+// Other names callers give the transitioned-out m_transitionState.
+public static class ButtonTransitionState { public const int OFF_SCREEN = 0; }
+public enum ETransitionStates { DONE = 0 }

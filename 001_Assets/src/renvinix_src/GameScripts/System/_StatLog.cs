@@ -17,7 +17,7 @@ public class StatLog : MonoBehaviour {
   private static int iEventRecordFrame = 0;
   private static int iMaxEventsPerFrame = 7;
         
-  public static void MetricLog(string sName, string sParameters, int iTimed) {
+  public static void MetricLog(string sName, string sParameters = "", int iTimed = 0) {
     if(ProfileManager.GetReportStats() == true) {
       MetricsPlugin.MP_LogEvent(sName, sParameters, iTimed);
       Debug.Log("Flurry Log Event, Name:["+sName+"] Params: ["+sParameters+"] Timed: "+iTimed);
@@ -56,7 +56,7 @@ public class StatLog : MonoBehaviour {
     }
   }
   
-  public static void LogStat(EStatItem eStat, int iValue) {
+  public static void LogStat(EStatItem eStat, int iValue = 0) {
     bool GO = true;
     GameObject tGameControlObj;
     ArcadeScript tGameScript;

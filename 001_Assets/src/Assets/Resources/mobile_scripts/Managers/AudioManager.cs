@@ -135,7 +135,7 @@ public class AudioManager : MonoBehaviour {
 			}
 	}
 	
-	public static void Play ( AudioTag tag,  int index,  float pitch,  float volumeMultiplier,  bool mustComplete) 
+	public static void Play ( AudioTag tag,  int index,  float pitch,  float volumeMultiplier,  bool mustComplete = false) 
 	{
 		AudioClip ac = GetClipForTag (tag, index);
 		

@@ -21,6 +21,11 @@ public class UIObject {
 	/*! \brief Update object with time information.
 	 */
 	public virtual void Update(UIInputData inputData, bool scrolling) { }
+	public virtual void Update(UIInputData inputData) { }
+	public virtual void Draw(Rect position) { }
+	public virtual void Draw(Material material) { }
+	public virtual void Draw(Color color) { }
+	public virtual void Draw(int uiSmallWindowWidth, UIStage currentUIStage) { }
     /*! \brief Move object to new position.
 	\param newPosition New position
      */

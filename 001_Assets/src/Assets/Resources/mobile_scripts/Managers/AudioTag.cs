@@ -1,0 +1,2 @@
+// Which AudioManager clip table a sound id indexes.
+public enum AudioTag { AMBIENT, SOUNDFX }

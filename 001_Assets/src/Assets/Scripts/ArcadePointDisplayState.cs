@@ -1,0 +1,2 @@
+// ArcadeScript's floating-points display steps.
+public enum ArcadePointDisplayState { Start, Process, End }

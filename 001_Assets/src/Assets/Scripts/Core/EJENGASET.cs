@@ -1,0 +1,2 @@
+// Brick set of a tower (TaskManagerScript.SetJengaBrickSet).
+public enum EJENGASET { eSetDefault }

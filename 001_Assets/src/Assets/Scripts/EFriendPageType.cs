@@ -1,0 +1,2 @@
+// Pages of the friends list.
+public enum EFriendPageType { JENGA, FACEBOOK, GAMECENTER }

@@ -1,0 +1,2 @@
+// GameTimer counts up (classic) or down (arcade).
+public enum ETIMERMODE { eUp, eDown }

@@ -1,0 +1,6 @@
+// Edit state of the online lobby's game lists.
+public enum LobbyState
+{
+	NONE, EDIT_MY_TURN, EDIT_MY_TURN_WAITING_CANCEL, CANCEL_MY_TURN,
+	EDIT_THEIR_TURN, EDIT_THEIR_TURN_WAITING_CANCEL, CANCEL_THEIR_TURN
+}

@@ -1,0 +1,6 @@
+// Screens of the options menu (GUIOptionsScript).
+public enum OptionsScreenType
+{
+	NONE, MAIN_MENU, AUDIO, ONLINE, ACCOUNT, HELP, CREDITS, SUPPORT, PLAY_TIPS,
+	CLASSIC_HELP, CLASSIC_TIPS_1, CLASSIC_TIPS_2, ARCADE_HELP, ARCADE_TIPS_1, ARCADE_TIPS_2
+}

@@ -1,0 +1,2 @@
+// Game mode a Leaderboard shows.
+public enum LeaderboardGameMode { INVALID, CLASSIC, ARCADE }

@@ -1,0 +1,2 @@
+// Which scores a Leaderboard shows.
+public enum LeaderboardType { INVALID, LOCAL, WEEKLY, GLOBAL }

@@ -1,0 +1,2 @@
+// MasterCamera's modes.
+public enum ECamModes { GAME, LOOKAT }

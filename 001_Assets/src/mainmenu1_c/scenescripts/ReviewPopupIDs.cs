@@ -1,0 +1,2 @@
+// Review popup of the environment screen: declared, no popup uses it.
+public enum ReviewPopupIDs { }

@@ -188,7 +188,8 @@ namespace UnityEngine
 		internal static void ReportException(Exception ex)
 		{
 			Errors.Add(ex);
-			AddLog("EXCEPTION: " + ex.GetType().Name + ": " + ex.Message + "\n" + ex.StackTrace);
+			string at = (ex.StackTrace ?? "").Split('\n')[0].Trim();
+			AddLog("EXCEPTION: " + ex.GetType().Name + ": " + ex.Message + " " + at);
 		}
 
 		internal static void AddLog(string line)
@@ -218,9 +219,14 @@ namespace UnityEngine
 		// ---- components and activation ----
 		internal static Type FindComponentType(string name)
 		{
-			Assembly[] assemblies = AppDomain.CurrentDomain.GetAssemblies();
-			if (s_componentTypes == null || (!s_componentTypes.ContainsKey(name) && assemblies.Length != s_assemblyCount))
+			if (s_componentTypes == null || (!s_componentTypes.ContainsKey(name) && AppDomain.CurrentDomain.GetAssemblies().Length != s_assemblyCount))
 			{
+				// Game assemblies may not be loaded yet when a type is first asked for by name: load what the scripts' assemblies reference.
+				foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+					if (a == Assembly.GetEntryAssembly() || a.GetReferencedAssemblies().Any(r => r.Name == "UnityEngine"))
+						foreach (AssemblyName r in a.GetReferencedAssemblies())
+							try { Assembly.Load(r); } catch (Exception) { }
+				Assembly[] assemblies = AppDomain.CurrentDomain.GetAssemblies();
 				s_componentTypes = new Dictionary<string, Type>();
 				s_assemblyCount = assemblies.Length;
 				foreach (Assembly a in assemblies)

@@ -16,12 +16,12 @@ public class EngineRuntimeTests
 	class Base : MonoBehaviour
 	{
 		public virtual void Main() { calls.Add(name + ".Main"); }
-		public virtual void Update() { calls.Add(name + ".BaseUpdate"); }
+		public new virtual void Update() { calls.Add(name + ".BaseUpdate"); }
 	}
 	class Probe : Base
 	{
 		void Awake() { calls.Add(name + ".Awake"); }
-		public new void Start() { calls.Add(name + ".Start"); }
+		public void Start() { calls.Add(name + ".Start"); }
 		public override void Update() { calls.Add(name + ".Update"); }
 		public static void LateUpdate() { calls.Add("static"); }
 		void OnGUI() { calls.Add(name + ".OnGUI." + Event.current.type); }

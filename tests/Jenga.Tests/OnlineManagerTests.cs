@@ -38,6 +38,7 @@ public class OnlineManagerTests : IDisposable
 	{
 		server.Stop();
 		System.Environment.SetEnvironmentVariable("JENGA_SERVER", oldRoot);
+		try { Directory.Delete(root, true); } catch (IOException) { }
 	}
 
 	void Device(string player)
@@ -48,6 +49,8 @@ public class OnlineManagerTests : IDisposable
 		GameObject app = new GameObject("ApplicationController");
 		app.AddComponent<TaskManagerScript>().enabled = false;	// in the menu; its start-up would load the scenes
 		mgr = app.AddComponent<OnlineMultiplayerManagerScript>();
+		app.AddComponent<AudioManager>();
+		AudioManager.LoadUIAudio();	// as the menu's start does (the level-up notice plays a sound)
 		menu = new GameObject("MenuController").AddComponent<Menu>();
 		mgr.clientGameObject = menu.gameObject;
 	}
@@ -56,6 +59,7 @@ public class OnlineManagerTests : IDisposable
 	{
 		for (int i = 0; i < 200 && !done(); i++)
 			EngineRuntime.Step();
+		Assert.Empty(EngineRuntime.Errors);
 		Assert.True(done(), "timed out; online error " + mgr.GetError() + ", state " + mgr.onlineCurrentState);
 	}
 

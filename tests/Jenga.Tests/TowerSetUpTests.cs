@@ -88,7 +88,7 @@ public class TowerSetUpTests
 		Assert.True(t.isUnstable < 0.4f);
 
 		// a brick on the move makes the tower unstable (GameFlow waits for isUnstable < 0.4 before the next turn)
-		t.layers[9].bricks[0].obj.rigidbody.velocity = new Vector3(0, 0, 2);
+		t.layers[9].bricks[0].obj.rigidbody.velocity = t.layers[9].bricks[0].obj.transform.right * 2;
 		EngineRuntime.Step();
 		t.sUpdate();
 		Assert.True(t.isUnstable > 1f, "isUnstable " + t.isUnstable);

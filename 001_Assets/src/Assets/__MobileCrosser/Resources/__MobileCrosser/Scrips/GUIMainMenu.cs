@@ -245,6 +245,7 @@ public class GUIMainMenuScript : global::UnityEngine.MonoBehaviour
 		t.x = (srcRect.x + TaskManagerScript.uiPositionOffset.x);
 		t.y = (srcRect.y + TaskManagerScript.uiPositionOffset.y);
 		this.onlineGameCountNotify = new NotificationBubble("0", TextStyle.DROP_SHADOW, t, (43*TaskManagerScript.uiScaleFactor.y),this.bubbleEnd, this.bubbleMid);
+		this.crossSellNotify = new NotificationBubble("0", TextStyle.DROP_SHADOW, new global::UnityEngine.Vector2(this.buttons[6].m_hotSpot.x + this.buttons[6].m_hotSpot.width, this.buttons[6].m_hotSpot.y), (43*TaskManagerScript.uiScaleFactor.y), this.bubbleEnd, this.bubbleMid);
 		this.parentScript.GetUIInputData();
 		this.transitionAway = false;
 		this.attemptingAutoLogin = false;

@@ -37,7 +37,6 @@ namespace UnityEngine
 			catch (TargetInvocationException ex) { EngineRuntime.ReportException(ex.InnerException ?? ex); return null; }
 			return Coroutine.Start(this, e, methodName);
 		}
-		public void StopCoroutine(string methodName) { Coroutine.Stop(this, methodName); }
 		public void StopAllCoroutines() { Coroutine.Stop(this, null); }
 	}
 
@@ -115,6 +114,5 @@ namespace UnityEngine
 	{
 		public bool isDone { get; internal set; }
 		public float progress { get { return isDone ? 1f : 0f; } }
-		public bool allowSceneActivation { get; set; } = true;
 	}
 }

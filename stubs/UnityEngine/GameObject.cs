@@ -16,7 +16,6 @@ namespace UnityEngine
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, false) { }
-		public GameObject(string name, params Type[] components) : this(name, false) { foreach (var t in components) AddComponent(t); }
 		internal GameObject(string name, bool prefab)
 		{
 			this.name = name;
@@ -52,12 +51,6 @@ namespace UnityEngine
 				if (!g.m_destroyed && g.name == name && g.activeInHierarchy) return g;
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			return EngineRuntime.s_objects.Where(g => !g.m_destroyed && g.m_tag == tag && g.activeInHierarchy).ToArray();
-		}
 
 		public Component AddComponent(Type componentType) { return EngineRuntime.AddComponent(this, componentType); }
 		public Component AddComponent(string className)
@@ -79,7 +72,6 @@ namespace UnityEngine
 			return t == null ? null : GetComponent(t);
 		}
 		public T GetComponent<T>() { foreach (var c in m_components) if (c is T t) return t; return default(T); }
-		public Component[] GetComponents(Type type) { return m_components.Where(type.IsInstanceOfType).ToArray(); }
 		public T[] GetComponents<T>() { return m_components.OfType<T>().ToArray(); }
 		public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
@@ -88,7 +80,6 @@ namespace UnityEngine
 			CollectInChildren(type, includeInactive, list);
 			return list.ToArray();
 		}
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
 		void CollectInChildren(Type type, bool includeInactive, List<Component> list)
 		{
 			if (!includeInactive && !activeInHierarchy) return;

@@ -45,6 +45,5 @@ namespace UnityEngine
 		public static string GetString(string key, string defaultValue = "") { return s_values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
 		public static bool HasKey(string key) { return s_values.ContainsKey(key); }
 		public static void DeleteKey(string key) { if (s_values.Remove(key)) Save(); }
-		public static void DeleteAll() { s_values.Clear(); Save(); }
 	}
 }

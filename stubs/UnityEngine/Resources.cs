@@ -53,7 +53,14 @@ namespace UnityEngine
 				string file = FindFile(path);
 				return file == null ? null : new TextAsset { m_bytes = File.ReadAllBytes(file) };
 			}
-			if (type == typeof(GameObject)) return EngineRuntime.CreatePrefab(path.Substring(path.LastIndexOf('/') + 1));
+			if (type == typeof(GameObject))
+			{
+				// A model placeholder: like an imported model, it has a mesh and a renderer at its root.
+				GameObject model = EngineRuntime.CreatePrefab(path.Substring(path.LastIndexOf('/') + 1));
+				model.AddComponent(typeof(MeshFilter));
+				model.AddComponent(typeof(MeshRenderer));
+				return model;
+			}
 			if (type == typeof(Texture2D) || type == typeof(Texture)) return new Texture2D(PlaceholderTextureSize, PlaceholderTextureSize);
 			if (type == typeof(Font)) return new Font();
 			if (type == typeof(AudioClip)) return new AudioClip();

@@ -138,7 +138,11 @@ namespace UnityEngine
 		static void Broadcast(string message)
 		{
 			foreach (MonoBehaviour b in s_behaviours.ToArray())
-				if (b.m_started && IsLive(b)) Invoke(b, message);
+				if (b.m_started && IsLive(b))
+				{
+					if (message == "OnGUI") GUI.BeginOnGUI();
+					Invoke(b, message);
+				}
 		}
 
 		/// <summary>Sends OnApplicationPause(paused) to every live behaviour (the host's "app sent to background").</summary>

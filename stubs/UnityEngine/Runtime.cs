@@ -111,6 +111,7 @@ namespace UnityEngine
 			Broadcast("Update");
 			Coroutine.RunAll();
 			Broadcast("LateUpdate");
+			ProcessDestroys();	// Unity destroys after the update loop, before rendering and OnGUI
 			Guard(() => FrameRecorder.BeginFrame());
 			Event.current.type = EventType.Layout;
 			Broadcast("OnGUI");

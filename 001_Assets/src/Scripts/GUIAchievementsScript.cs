@@ -245,6 +245,7 @@ public class GUIAchievementsScript : MonoBehaviour
 		{
 			if( taskMgrScript.disableFacebook && i == (int)EProfileAchievement.TWEET )
 			{
+				achivementButtons[i] = new UIButtonObject();	// hidden: a disabled button, so the Update loops over all slots run
 				continue;
 			}
 			

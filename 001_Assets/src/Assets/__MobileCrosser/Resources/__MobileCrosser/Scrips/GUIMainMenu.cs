@@ -642,6 +642,7 @@ public class GUIMainMenuScript : global::UnityEngine.MonoBehaviour
 				this.EndScene();
 				this.parentScript.NavigateToUIStage(UIStage.LeaderBoardOptions);
 			}else if(this.clickedButton == MainButtonIDs.QUIT){
+				global::UnityEngine.Application.Quit();
 			}
 		}	
 	}

@@ -1,6 +1,6 @@
 // The start: does what Unity's player does for the game (loads level 0, runs the frames) and feeds it a script of input.
 // Usage: JengaHost [--data DIR] [--server URL] [SCRIPT]; commands one per line (SCRIPT or standard input):
-// frames N | wait SECONDS | tap X Y | drag X1 Y1 X2 Y2 [FRAMES] | key escape|menu | type TEXT | url nm-jenga://... | screen | quit
+// frames N | wait SECONDS | tap X Y | drag X1 Y1 X2 Y2 [FRAMES] | pinch X Y D1 D2 [FRAMES] | key escape|menu | type TEXT | url nm-jenga://... | screen | quit
 using System;
 using System.Globalization;
 using System.IO;
@@ -9,6 +9,7 @@ using UnityEngine;
 public static class JengaHost
 {
 	const int SettleFrames = 2;
+	static int urlsShown, soundsShown;
 
 	static int Main(string[] args) { return Run(args, null, Console.Out); }
 
@@ -18,6 +19,7 @@ public static class JengaHost
 	public static void Boot(string dataFolder)
 	{
 		EngineRuntime.Reset(dataFolder);
+		urlsShown = soundsShown = 0;
 		RegisterScenes();
 		Application.LoadLevel(0);
 		EngineRuntime.Step();
@@ -72,19 +74,28 @@ public static class JengaHost
 					EngineRuntime.Drag(Number(p[1]), Number(p[2]), Number(p[3]), Number(p[4]), p.Length > 5 ? int.Parse(p[5], CultureInfo.InvariantCulture) : 10);
 					Consume();
 					break;
+				case "pinch":
+					EngineRuntime.Pinch(Number(p[1]), Number(p[2]), Number(p[3]), Number(p[4]), p.Length > 5 ? int.Parse(p[5], CultureInfo.InvariantCulture) : 10);
+					Consume();
+					break;
 				case "key":
 					if (p[1] != "escape" && p[1] != "menu") throw new FormatException();
 					EngineRuntime.Key(p[1] == "menu" ? KeyCode.Menu : KeyCode.Escape);
 					Consume();
 					break;
 				case "type":
-					EngineRuntime.KeyboardText(cmd.Substring(4).Trim());
+					string text = cmd.Substring(4).Trim();	// "TEXT" in double quotes keeps its spaces
+					EngineRuntime.KeyboardText(text.Length > 1 && text[0] == '"' && text[text.Length - 1] == '"' ? text.Substring(1, text.Length - 2) : text);
 					EngineRuntime.Frames(SettleFrames);
 					break;
 				case "url": SysInfoLibPlugin.SI_QueueOpenURLReq(p[1]); break;
 				case "screen":
 					output.WriteLine("--- screen: frame " + EngineRuntime.Frame + ", level " + Application.loadedLevel + " (" + Application.loadedLevelName + ") ---");
 					output.Write(FrameRecorder.Dump());
+					// what the OS and the speaker got since the last dump (nothing draws them)
+					for (; urlsShown < EngineRuntime.OpenedUrls.Count; urlsShown++) output.WriteLine("opened url  " + EngineRuntime.OpenedUrls[urlsShown]);
+					if (soundsShown < FrameRecorder.Sounds.Count) output.WriteLine("sounds  " + string.Join("  ", FrameRecorder.Sounds.GetRange(soundsShown, FrameRecorder.Sounds.Count - soundsShown)));
+					soundsShown = FrameRecorder.Sounds.Count;
 					output.WriteLine("---");
 					break;
 				case "quit": Quit(); return false;
@@ -93,7 +104,7 @@ public static class JengaHost
 		}
 		catch (Exception ex) when (ex is FormatException || ex is IndexOutOfRangeException)
 		{
-			output.WriteLine("bad command: " + cmd + " (frames N | wait SECONDS | tap X Y | drag X1 Y1 X2 Y2 [FRAMES] | key escape|menu | type TEXT | url URL | screen | quit)");
+			output.WriteLine("bad command: " + cmd + " (frames N | wait SECONDS | tap X Y | drag X1 Y1 X2 Y2 [FRAMES] | pinch X Y D1 D2 [FRAMES] | key escape|menu | type TEXT | url URL | screen | quit)");
 		}
 		if (EngineRuntime.QuitRequested)
 		{

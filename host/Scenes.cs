@@ -77,7 +77,7 @@ public static class Scenes
 		control.GetComponent<GameFlow>().OSDTextPrefab = osdText;
 
 		GameObject touch = EngineRuntime.CreatePrefab("TouchCollider");
-		touch.AddComponent<BoxCollider>();
+		touch.AddComponent<BoxCollider>().isTrigger = true;	// only for picking: raycasts hit it, bodies pass through
 		touch.AddComponent<TouchColliderScript>();
 		touch.layer = 8;
 		control.GetComponent<BrickSelect>().TouchCollider = touch;

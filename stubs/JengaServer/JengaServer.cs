@@ -39,7 +39,7 @@ public class JengaServer
 	public class Score { public string Type, Device, Name; public int Value; public float Time; public DateTime When; }
 	public class State
 	{
-		public int NextUserId = 1, NextGameId = 1;
+		public int NextUserId = 1, NextGameId = 1, MetricPings;	// MetricPings: metricTest.php requests received
 		public List<Account> Accounts = new List<Account>();
 		public List<Game> Games = new List<Game>();
 		public List<int> RandomPool = new List<int>();
@@ -134,7 +134,7 @@ public class JengaServer
 		else switch (page)
 		{
 			case "profanity": r = string.Join("\r\n", state.Profanity); break;
-			case "metricTest.php": r = "1"; break;
+			case "metricTest.php": state.MetricPings++; changed = true; r = "1"; break;
 			case "connectToServer.php": r = Connect(f); break;
 			case "checkUsernameAvailable.php": r = CheckName(f); break;
 			case "registerAccount.php": r = Register(f); break;

@@ -68,6 +68,22 @@ namespace UnityEngine
 			}
 			AddTouch(f + frames + 1, to, new Vector2(0, 0), TouchPhase.Ended);
 		}
+		// Two fingers on a horizontal line through c, d1 apart at first and d2 at the end (a pinch: d2 < d1 closes).
+		internal static void QueuePinch(Vector2 c, float d1, float d2, int frames)
+		{
+			int f = s_queue.Count;
+			for (int s = -1; s <= 1; s += 2)
+			{
+				Vector2 half = new Vector2(s * d1 / 2, 0), end = new Vector2(s * d2 / 2, 0);
+				AddTouch(f, c + half, new Vector2(0, 0), TouchPhase.Began);
+				for (int i = 1; i <= frames; i++)
+				{
+					Vector2 prev = c + half + (end - half) * ((float)(i - 1) / frames), p = c + half + (end - half) * ((float)i / frames);
+					AddTouch(f + i, p, p - prev, TouchPhase.Moved);
+				}
+				AddTouch(f + frames + 1, c + end, new Vector2(0, 0), TouchPhase.Ended);
+			}
+		}
 		internal static void QueueKey(KeyCode key)
 		{
 			int f = s_queue.Count;

@@ -428,6 +428,7 @@ namespace UnityEngine
 		// ---- input for the host (screen-dump coordinates, origin top left) ----
 		public static void Tap(float x, float y) { Input.QueueTap(new Vector2(x, Screen.height - y)); }
 		public static void Drag(float x1, float y1, float x2, float y2, int frames = 10) { Input.QueueDrag(new Vector2(x1, Screen.height - y1), new Vector2(x2, Screen.height - y2), frames); }
+		public static void Pinch(float x, float y, float d1, float d2, int frames = 10) { Input.QueuePinch(new Vector2(x, Screen.height - y), d1, d2, frames < 1 ? 1 : frames); }
 		public static void Key(KeyCode key) { Input.QueueKey(key); }
 		public static void KeyboardText(string text) { TouchScreenKeyboard.Answer(text); }
 		public static bool InputPending { get { return Input.Pending; } }

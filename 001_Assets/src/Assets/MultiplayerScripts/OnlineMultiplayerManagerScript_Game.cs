@@ -204,7 +204,13 @@ public partial class OnlineMultiplayerManagerScript : MonoBehaviour
 	}
 
 	// ---- account ----
+	// Runs on the manager: the registration screen starts it and closes at once.
 	public IEnumerator ConnectToServer(string userName, string userEmail, string hardwareID)
+	{
+		yield return StartCoroutine(Connect(userName, userEmail, hardwareID));
+	}
+
+	private IEnumerator Connect(string userName, string userEmail, string hardwareID)
 	{
 		SetError(0);
 		userOnlineGames.m_successfullyOnline = false;
@@ -428,7 +434,7 @@ public partial class OnlineMultiplayerManagerScript : MonoBehaviour
 			SetCurrentOpponent(int.Parse(parse[1]), parse[2]);
 			userOnlineGames.m_gameMoveCount = int.Parse(parse[3]);
 			userOnlineGames.m_towerHeight = int.Parse(parse[4]);
-			userOnlineGames.m_gameRunningTime = float.Parse(parse[5], CultureInfo.InvariantCulture);
+			userOnlineGames.m_gameRunningTime = float.Parse(parse[5], CultureInfo.InvariantCulture) / 60f;	// seconds; the game timer takes minutes
 			SetEarnedXp(parse, 6);
 			gameWasResigned = parse[11] == "1";
 			userOnlineGames.m_gameEndedByTowerCollapse = parse[10] == "1";
@@ -528,8 +534,13 @@ public partial class OnlineMultiplayerManagerScript : MonoBehaviour
 	{
 		WWW download = Send("declineGame.php", GameForm(gameID));
 		yield return download;
-		if (ParseReply(download) != null)
+		OnlineGameType gameType;
+		OnlineGame game = GameByID(gameID, out gameType);
+		if (ParseReply(download) != null && game != null)
+		{
+			game.m_newChallengeGame = false;	// answered: the lobby must not ask again
 			userOnlineGames.MoveGameInGames(OnlineGameType.PREVIOUS, OnlineGameType.MY_TURN, gameID, 0);
+		}
 		newChallengeProcessed = true;
 		ForceGameRefresh();
 	}

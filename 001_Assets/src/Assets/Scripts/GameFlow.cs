@@ -371,6 +371,7 @@ public class GameFlow : MonoBehaviour
 				}
 				else
 				{
+					arcadeScript.GameEndedFromTowerTopple();	// GroundPlane skips iTOPPLE, where this is done
 					arcadeScript.enabled = false;
 					SetGamePhase(GamePhases.iCHECKGAMERESULT);
 				}

@@ -235,40 +235,56 @@ public class ClassicGameJobTests : IDisposable
 	}
 
 	[Fact]
-	public void ABrickDroppedOffTheTowerEndsTheGameWithANewBestAndCoinsRestartBuildsANewTowerQuitGoesBackToSetup()
+	public void ABrickDroppedOffTheTowerEndsTheGameAFirstBestEarnsCoinsAndQuitShowsItOnSetup()
+	{
+		ToGame(true);
+		Turn(false);
+		Turn(false);
+		Turn(false);
+		Turn(true);
+		Assert.True(Drawn("New personal best!\n 25 Coins!") && Drawn("19") && Drawn("PlayAgain") && Drawn("Quit"));
+		Assert.Equal(25, ProfileManager.GetCurrency());
+		TapOn("Quit");
+		Run("frames 90");
+		Assert.Equal(1, Application.loadedLevel);
+		Assert.True(Drawn("Hi-score: 19"));
+		TapOn("Button_Back");		// leaving the screen posts the score under the name shown
+		Run("frames 90");
+		TapOn("Button_Classic");
+		Run("frames 90");
+		Assert.True(Drawn("Player") && Drawn("19") && !Drawn("- -"));
+	}
+
+	[Fact]
+	public void PlayAgainAfterAGameOverBuildsANewTower()
 	{
 		ToGame(true);
 		Turn(true);
-		Assert.True(Drawn("New personal best!\n 25 Coins!") && Drawn("18") && Drawn("PlayAgain") && Drawn("Quit"));
-		Assert.Equal(25, ProfileManager.GetCurrency());
-
+		Assert.True(Drawn("You got 18 Layers!"));		// 18 is below the board's defaults
 		TapOn("PlayAgain");
 		Assert.True(Until(GamePhases.iEXTRACT));
 		Assert.Equal(54, Tower.BrickGetCount());
 		Assert.Equal(18, Tower.height);
 		Assert.True(Tower.newBricks.All(b => b.row >= 0 && b.obj.transform.position.y > 0.2f));
-
-		Turn(true);
-		TapOn("Quit");
-		Run("frames 90");
-		Assert.Equal(1, Application.loadedLevel);
-		Assert.True(Drawn("Hi-score: 18"));
 	}
 
 	[Fact]
-	public void AScoreBelowThePersonalBestIsNotStoredAsTheBest()
+	public void AScoreBelowThePersonalBestGoesOnTheBoardButIsNotStoredAsTheBest()
 	{
 		EngineRuntime.Reset(data);
 		ProfileManager.SubmitScore(EProfileLeaderboard.CLASSIC, "Ann", 25, 3f);
 		ToGame(true);
+		for (int n = 0; n < 6; n++) Turn(false);		// height 20: on the board (its last default is 20 in 2 minutes), below Ann
 		Turn(true);
-		Assert.False(Drawn("New personal best!\n 25 Coins!") || Drawn("New personal best!"));
+		Assert.True(Drawn("On the Leaderboard!\n  25 Coins!") && Drawn("20"));
 		TapOn("Quit");
 		Run("frames 90");
+		Assert.True(Drawn("Hi-score: 20"));
 		TapOn("Button_Back");
 		Run("frames 90");
 		Assert.Equal(25, ProfileManager.GetBestScoreForLeaderboard(EProfileLeaderboard.CLASSIC));
 		Assert.Equal("Ann", ProfileManager.GetBestNameForLeaderboard(EProfileLeaderboard.CLASSIC));
+		Assert.Equal(20, ProfileManager.GetLocalLeaderboardItemScore(EProfileLeaderboard.CLASSIC, 9));
 	}
 
 	[Fact]
@@ -345,7 +361,7 @@ public class ClassicGameJobTests : IDisposable
 		TapOn("Restart");
 		Assert.True(Until(GamePhases.iEXTRACT));
 		Run("wait 5");
-		Assert.Null(GameFlow.tutorialOSD);
+		Assert.False(GameFlow.tutorialOSD);
 		Assert.False(FrameRecorder.Items.Any(i => i.Texture != null && i.Texture.StartsWith("TDD_")));
 	}
 }

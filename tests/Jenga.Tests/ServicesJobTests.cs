@@ -315,6 +315,44 @@ public class ServicesJobTests : IDisposable
 		Assert.Equal(new[] { "RankMe" }, SocialLibPlugin.Dialogs);
 	}
 
+	// A script of host/examples on the booted data folder (the in-game ones reuse the moves of classic-game.txt).
+	static void RunExample(string name)
+	{
+		foreach (string line in File.ReadLines(Path.Combine(SourceFolder(), "..", "..", "host", "examples", name)))
+			JengaHost.Execute(line, output);
+	}
+
+	[Fact]
+	public void AfterAGameTheBoardsAchievementsUnlockAndAdShowIt()
+	{
+		string data = Folder("veteran");
+		Directory.CreateDirectory(data);
+		File.Copy(Path.Combine(SourceFolder(), "..", "..", "host", "examples", "veteran", "PlayerPrefs.txt"), Path.Combine(data, "PlayerPrefs.txt"));
+		ChartboostSDK.Chartboost.Shown.Clear();
+		JengaHost.Boot(data);
+		RunExample("after-game.txt");
+		Assert.Equal(1, ProfileManager.GetAchievementProgress(EProfileAchievement.DEMOLITION_MAN));
+		Assert.Equal(10, ProfileManager.GetTrackerValue(EProfileTrackers.CLASSIC_COUNT));
+		Assert.True(ProfileManager.IsItemUnlocked(EProfileUnlockable.ENVIRONMENT_A));
+		Assert.Equal("Ann", ProfileManager.GetLocalLeaderboardItemName(EProfileLeaderboard.CLASSIC, 9));
+		Assert.Equal(19, ProfileManager.GetLocalLeaderboardItemScore(EProfileLeaderboard.CLASSIC, 9));
+		Assert.Equal(new[] { ChartboostSDK.CBLocation.GameOver }, ChartboostSDK.Chartboost.Shown);
+		Assert.True(Drawn("Patio") && !Drawn("padlock"));
+	}
+
+	[Fact]
+	public void PhotoModeTakesAScreenshotMailsItAndSavesItToTheAlbum()
+	{
+		string data = Folder("photo");
+		JengaHost.Boot(data);
+		RunExample("photo.txt");
+		Assert.True(File.Exists(Path.Combine(data, "Screenshot.png")));
+		Assert.Single(Directory.GetFiles(Path.Combine(data, "Album")));
+		Assert.Single(EngineRuntime.OpenedUrls, u => u.StartsWith("mailto:?subject=Check out my Jenga Tower!") && u.Contains(" Layers!!"));
+		Assert.Contains("Camera_Shutter@1", FrameRecorder.Sounds);
+		Assert.False(OSDManager.cameraOSD.enabled);		// back in the game
+	}
+
 	// Classic -> Play: the game scene loads (the loading screen waits for a tap or 10 s).
 	static void StartClassicGame()
 	{

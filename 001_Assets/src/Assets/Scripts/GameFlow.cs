@@ -176,6 +176,7 @@ public class GameFlow : MonoBehaviour
 			zoomCamera.enabled = false;
 			OSDManager.Shutdown();
 			OSDManager.AddGameOver();
+			StatLog.LogStat(EStatItem.COLLAPSED_TOWER, 0);	// the game's end, counted once the result (a first game's coins) is shown
 		}
 		else if (phase == GamePhases.iPAUSED)
 		{

@@ -176,7 +176,7 @@ public class GameFlow : MonoBehaviour
 			zoomCamera.enabled = false;
 			OSDManager.Shutdown();
 			OSDManager.AddGameOver();
-			StatLog.LogStat(EStatItem.COLLAPSED_TOWER, 0);	// the game's end, counted once the result (a first game's coins) is shown
+			StatLog.LogStat(EStatItem.COLLAPSED_TOWER, 0);	// nothing else logs a game's end (StatLog counts games on it); after AddGameOver, which reads the count
 		}
 		else if (phase == GamePhases.iPAUSED)
 		{

@@ -46,6 +46,7 @@ public static class Scenes
 		GameObject menu = Make("MenuController", typeof(MenuControllerScript), typeof(InputMgr), typeof(Controls), typeof(Background));
 		MenuControllerScript mc = menu.GetComponent<MenuControllerScript>();
 		mc.parentUIData = new UIInputData();
+		mc.popupOKButton = new UIButtonObject(); mc.popupYesButton = new UIButtonObject(); mc.popupNoButton = new UIButtonObject();	// serialized: never null
 		mc.guiStyle_WhiteText = Style("guiStyle_WhiteText", Color.white);
 		mc.guiStyle_BlackText = Style("guiStyle_BlackText", Color.black);
 		mc.guiStyle_BlueText = Style("guiStyle_BlueText", new Color(0.2f, 0.5f, 1f));

@@ -624,7 +624,7 @@ public class Leaderboard : UIObject {
         return a;
     }
     private static string ConvertTimeFloatToTimeString(float time) {
-        string str = time.ToString();
+        string str = time.ToString("G7");
         int num = str.IndexOf(".");
         if (num < 0) {
             str += ".00";

@@ -127,7 +127,7 @@ public class ServicesJobTests : IDisposable
 		Assert.True(Drawn("Cy") && Drawn("12,000"));		// arcade, global
 		TapOn("Sticker_Arcade");			// -> classic
 		Run("frames 60");
-		Assert.True(Drawn("Ann") && Drawn("Bob") && Drawn("Dee"));
+		Assert.True(Drawn("Ann") && Drawn("Bob") && Drawn("Dee") && Drawn("31/07:30"));	// 7.5 min
 		TapOn("This");					// this week: Ann's score is old
 		Run("frames 60");
 		Assert.True(Drawn("Bob") && Drawn("Dee") && !Drawn("Ann"));
@@ -278,6 +278,17 @@ public class ServicesJobTests : IDisposable
 		Run("frames 90");
 		Assert.NotNull(Menu<GUIRegistrationScript>());		// a new player registers first
 		Assert.Equal(7, GameObject.Find("ApplicationController").GetComponent<OnlineMultiplayerManagerScript>().GetAutoChallengeOpponent());
+	}
+
+	[Fact]
+	public void AChallengeLinkOnABrandNewProfileSignsInBehindTheTermsPopup()
+	{
+		Server(@"{ ""NextUserId"": 8, ""Accounts"": [ { ""Id"": 7, ""Name"": ""Bob"", ""Email"": """", ""Device"": ""d"" } ] }");
+		JengaHost.Boot(Folder("new-link"));
+		Run("url nm-jenga://PlayAgainst/7", "frames 60", "wait 5");
+		Assert.Empty(EngineRuntime.Errors);
+		Assert.NotNull(Menu<GUIRegistrationScript>());		// no account yet; the Terms popup still shows
+		Assert.True(Drawn("Terms of Service     ɹ"));
 	}
 
 	[Fact]

@@ -24,9 +24,6 @@ namespace Facebook
 	{
 		const string NotLoggedIn = "Not logged in: Facebook sign-in is not available";
 
-		// The graph queries asked for, in order.
-		public static readonly List<string> ApiRequests = new List<string>();
-
 		public static bool IsLoggedIn { get { return false; } }
 		public static string UserId { get { return string.Empty; } }
 
@@ -49,7 +46,6 @@ namespace Facebook
 
 		public static void API(string query, HttpMethod method, FacebookDelegate callback, WWWForm formData)
 		{
-			ApiRequests.Add(method + " " + query);
 		}
 
 		public static void AppRequest(string message, string[] to, string data, List<object> filters, string[] excludeIds,

@@ -19,13 +19,10 @@ namespace UnityEngine
 			return op;
 		}
 		public static void LoadLevel(int index) { Queue(index, null, false); }
-		public static void LoadLevel(string name) { Queue(-1, name, false); }
 		public static AsyncOperation LoadLevelAsync(int index) { return Queue(index, null, false); }
 		public static AsyncOperation LoadLevelAsync(string name) { return Queue(-1, name, false); }
 		public static void LoadLevelAdditive(int index) { Queue(index, null, true); }
 		public static void LoadLevelAdditive(string name) { Queue(-1, name, true); }
-		public static AsyncOperation LoadLevelAdditiveAsync(int index) { return Queue(index, null, true); }
-		public static AsyncOperation LoadLevelAdditiveAsync(string name) { return Queue(-1, name, true); }
 
 		public static void OpenURL(string url) { EngineRuntime.OpenedUrls.Add(url); }
 		public static void Quit()

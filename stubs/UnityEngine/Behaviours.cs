@@ -19,7 +19,6 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		internal bool m_awoken, m_started, m_onEnabled;
-		public bool useGUILayout { get; set; } = true;
 
 		// SceneModifier's subclasses override Update; the runtime skips this empty one.
 		public virtual void Update() { }
@@ -37,7 +36,6 @@ namespace UnityEngine
 			catch (TargetInvocationException ex) { EngineRuntime.ReportException(ex.InnerException ?? ex); return null; }
 			return Coroutine.Start(this, e, methodName);
 		}
-		public void StopAllCoroutines() { Coroutine.Stop(this, null); }
 	}
 
 	public sealed class Coroutine
@@ -113,6 +111,5 @@ namespace UnityEngine
 	public class AsyncOperation
 	{
 		public bool isDone { get; internal set; }
-		public float progress { get { return isDone ? 1f : 0f; } }
 	}
 }

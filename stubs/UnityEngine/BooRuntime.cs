@@ -22,8 +22,6 @@ namespace Boo.Lang.Runtime
 
 		public static string op_Addition(string lhs, string rhs) { return lhs + rhs; }
 		public static string op_Addition(string lhs, object rhs) { return lhs + Format(rhs); }
-		public static string op_Addition(object lhs, string rhs) { return Format(lhs) + rhs; }
-		public static string op_Addition(object lhs, object rhs) { return Format(lhs) + Format(rhs); }
 
 		public static bool EqualityOperator(object lhs, object rhs)
 		{

@@ -15,7 +15,6 @@ namespace UnityEngine
 		public float orthographicSize = 5f;
 		public float depth;
 		public int cullingMask = -1;
-		public Color backgroundColor = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
 		public Rect rect = new Rect(0, 0, 1, 1);
 
 		public static Camera main
@@ -65,13 +64,6 @@ namespace UnityEngine
 			return new Vector3((p.x - r.x) / r.width, (p.y - r.y) / r.height, p.z);
 		}
 		public Vector3 WorldToScreenPoint(Vector3 p) => ViewportToScreenPoint(WorldToViewportPoint(p));
-		public Vector3 ViewportToWorldPoint(Vector3 v)
-		{
-			Vector2 hv = HalfView;
-			float k = orthographic ? 1f : v.z;
-			return transform.position + transform.rotation * new Vector3((v.x * 2f - 1f) * hv.x * k, (v.y * 2f - 1f) * hv.y * k, v.z);
-		}
-		public Vector3 ScreenToWorldPoint(Vector3 p) => ViewportToWorldPoint(ScreenToViewportPoint(p));
 		public Ray ViewportPointToRay(Vector3 v)
 		{
 			Vector2 hv = HalfView;

@@ -5,7 +5,6 @@ namespace UnityEngine
 	{
 		static string Text(object message) { return message == null ? "Null" : message.ToString(); }
 		public static void Log(object message) { EngineRuntime.AddLog(Text(message)); }
-		public static void LogWarning(object message) { EngineRuntime.AddLog("WARNING: " + Text(message)); }
 		public static void LogError(object message) { EngineRuntime.AddLog("ERROR: " + Text(message)); }
 	}
 }

@@ -8,11 +8,7 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId { get; internal set; }
 		public Vector2 position { get; internal set; }
-		public Vector2 deltaPosition { get; internal set; }
-		public float deltaTime { get; internal set; }
-		public int tapCount { get; internal set; }
 		public TouchPhase phase { get; internal set; }
 	}
 
@@ -44,29 +40,27 @@ namespace UnityEngine
 			while (s_queue.Count <= offset) s_queue.Add(new InputFrame());
 			return s_queue[offset];
 		}
-		static void AddTouch(int frame, Vector2 pos, Vector2 delta, TouchPhase phase)
+		static void AddTouch(int frame, Vector2 pos, TouchPhase phase)
 		{
-			Queue(frame).touches.Add(new Touch { position = pos, deltaPosition = delta, phase = phase, tapCount = 1, deltaTime = Time.FrameStep });
+			Queue(frame).touches.Add(new Touch { position = pos, phase = phase });
 		}
 		internal static void QueueTap(Vector2 p)
 		{
 			int f = s_queue.Count;
-			AddTouch(f, p, new Vector2(0, 0), TouchPhase.Began);
-			AddTouch(f + 1, p, new Vector2(0, 0), TouchPhase.Ended);
+			AddTouch(f, p, TouchPhase.Began);
+			AddTouch(f + 1, p, TouchPhase.Ended);
 		}
 		internal static void QueueDrag(Vector2 from, Vector2 to, int frames)
 		{
 			int f = s_queue.Count;
 			if (frames < 1) frames = 1;
-			AddTouch(f, from, new Vector2(0, 0), TouchPhase.Began);
-			Vector2 prev = from;
+			AddTouch(f, from, TouchPhase.Began);
 			for (int i = 1; i <= frames; i++)
 			{
 				Vector2 p = from + (to - from) * ((float)i / frames);
-				AddTouch(f + i, p, p - prev, TouchPhase.Moved);
-				prev = p;
+				AddTouch(f + i, p, TouchPhase.Moved);
 			}
-			AddTouch(f + frames + 1, to, new Vector2(0, 0), TouchPhase.Ended);
+			AddTouch(f + frames + 1, to, TouchPhase.Ended);
 		}
 		// Two fingers on a horizontal line through c, d1 apart at first and d2 at the end (a pinch: d2 < d1 closes).
 		internal static void QueuePinch(Vector2 c, float d1, float d2, int frames)
@@ -75,13 +69,13 @@ namespace UnityEngine
 			for (int s = -1; s <= 1; s += 2)
 			{
 				Vector2 half = new Vector2(s * d1 / 2, 0), end = new Vector2(s * d2 / 2, 0);
-				AddTouch(f, c + half, new Vector2(0, 0), TouchPhase.Began);
+				AddTouch(f, c + half, TouchPhase.Began);
 				for (int i = 1; i <= frames; i++)
 				{
-					Vector2 prev = c + half + (end - half) * ((float)(i - 1) / frames), p = c + half + (end - half) * ((float)i / frames);
-					AddTouch(f + i, p, p - prev, TouchPhase.Moved);
+					Vector2 p = c + half + (end - half) * ((float)i / frames);
+					AddTouch(f + i, p, TouchPhase.Moved);
 				}
-				AddTouch(f + frames + 1, c + end, new Vector2(0, 0), TouchPhase.Ended);
+				AddTouch(f + frames + 1, c + end, TouchPhase.Ended);
 			}
 		}
 		internal static void QueueKey(KeyCode key)

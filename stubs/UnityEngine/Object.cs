@@ -30,7 +30,6 @@ namespace UnityEngine
 		public override int GetHashCode() { return m_id; }
 
 		public static void Destroy(Object obj) { if ((object)obj != null) EngineRuntime.QueueDestroy(obj); }
-		public static void Destroy(Object obj, float t) { Destroy(obj); }
 		public static void DestroyObject(Object obj) { Destroy(obj); }
 		public static void DestroyImmediate(Object obj) { if ((object)obj != null) EngineRuntime.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object target)

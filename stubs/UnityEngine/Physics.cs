@@ -11,20 +11,14 @@ namespace UnityEngine
 	{
 		public float dynamicFriction = 0.6f;
 		public float staticFriction = 0.6f;
-		public float bounciness;
-
-		public PhysicMaterial() { }
-		public PhysicMaterial(string name) { this.name = name; }
 	}
 
 	public struct RaycastHit
 	{
 		public Vector3 point;
-		public Vector3 normal;
 		public float distance;
 		public Collider collider;
 		public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
-		public Transform transform => collider != null ? collider.transform : null;
 	}
 
 	public class Collision
@@ -33,10 +27,7 @@ namespace UnityEngine
 		internal Rigidbody m_Rigidbody;
 		internal Vector3 m_RelativeVelocity;
 
-		public Collider collider => m_Collider;
-		public Rigidbody rigidbody => m_Rigidbody;
 		public GameObject gameObject => m_Rigidbody != null ? m_Rigidbody.gameObject : m_Collider.gameObject;
-		public Transform transform => gameObject.transform;
 		public Vector3 relativeVelocity => m_RelativeVelocity;
 	}
 
@@ -75,15 +66,11 @@ namespace UnityEngine
 		public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
 
 		public void AddForce(Vector3 f) { m_Force += f; WakeUp(); }
-		public void AddForce(float x, float y, float z) => AddForce(new Vector3(x, y, z));
 		public void AddRelativeForce(Vector3 f) => AddForce(transform.rotation * f);
-		public void AddRelativeForce(float x, float y, float z) => AddRelativeForce(new Vector3(x, y, z));
 		public void AddTorque(Vector3 t) { m_Torque += t; WakeUp(); }
-		public void AddTorque(float x, float y, float z) => AddTorque(new Vector3(x, y, z));
 		public void AddRelativeTorque(Vector3 t) => AddTorque(transform.rotation * t);
 		public void AddRelativeTorque(float x, float y, float z) => AddRelativeTorque(new Vector3(x, y, z));
 		public void MovePosition(Vector3 p) { transform.position = p; WakeUp(); }
-		public void MoveRotation(Quaternion q) { transform.rotation = q; WakeUp(); }
 		public void Sleep() { m_Sleeping = true; m_Velocity = Vector3.zero; m_AngularVelocity = Vector3.zero; }
 		public void WakeUp() { m_Sleeping = false; m_Quiet = 0; }
 		public bool IsSleeping() => m_Sleeping;
@@ -104,7 +91,7 @@ namespace UnityEngine
 				if (m_Material == null || m_MaterialOwner != GetInstanceID())
 				{
 					PhysicMaterial m = new PhysicMaterial();
-					if (m_Material != null) { m.name = m_Material.name; m.dynamicFriction = m_Material.dynamicFriction; m.staticFriction = m_Material.staticFriction; m.bounciness = m_Material.bounciness; }
+					if (m_Material != null) { m.name = m_Material.name; m.dynamicFriction = m_Material.dynamicFriction; m.staticFriction = m_Material.staticFriction; }
 					m_Material = m; m_MaterialOwner = GetInstanceID();
 				}
 				return m_Material;
@@ -159,7 +146,6 @@ namespace UnityEngine
 		Rigidbody m_ConnectedBody;
 		public Vector3 anchor;
 		public Vector3 connectedAnchor;
-		public Vector3 axis = Vector3.right;
 
 		// Setting the body fixes connectedAnchor where the joint's anchor is now (Unity's autoConfigureConnectedAnchor).
 		public Rigidbody connectedBody
@@ -221,7 +207,6 @@ namespace UnityEngine
 			Vector3 p = origin - c;
 			float tIn = float.NegativeInfinity, tOut = float.PositiveInfinity;
 			int axis = -1;
-			float sign = 0;
 			bool inside = true;
 			for (int i = 0; i < 3; i++)
 			{
@@ -231,20 +216,18 @@ namespace UnityEngine
 				if (Math.Abs(dd) < 1e-9f) { if (Math.Abs(o) >= e) return false; continue; }
 				float t1 = (-e - o) / dd, t2 = (e - o) / dd;
 				if (t1 > t2) { float s = t1; t1 = t2; t2 = s; }
-				if (t1 > tIn) { tIn = t1; axis = i; sign = -Math.Sign(dd); }
+				if (t1 > tIn) { tIn = t1; axis = i; }
 				if (t2 < tOut) tOut = t2;
 			}
 			if (inside || axis < 0 || tIn > tOut || tIn < 0 || tIn > maxDistance - 1e-4f) return false;
-			hit = new RaycastHit { point = origin + dir * tIn, normal = Axis(axis) * sign, distance = tIn, collider = col };
+			hit = new RaycastHit { point = origin + dir * tIn, distance = tIn, collider = col };
 			return true;
 		}
 	}
 
 	public static class Physics
 	{
-		public const int IgnoreRaycastLayer = 4;
 		public const int DefaultRaycastLayers = -5;
-		public const int AllLayers = -1;
 		const float ContactTolerance = 0.005f, Slop = 0.001f, MaxStepLength = 0.1f;
 		static readonly Vector3 DefaultGravity = new Vector3(0, -9.81f, 0);
 		static Vector3 s_Gravity = DefaultGravity;
@@ -267,12 +250,8 @@ namespace UnityEngine
 			}
 			return found;
 		}
-		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) =>
-			Raycast(origin, direction, out RaycastHit _, maxDistance, layerMask);
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) =>
 			Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask);
-		public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) =>
-			Raycast(ray.origin, ray.direction, out RaycastHit _, maxDistance, layerMask);
 
 		class Entry
 		{

@@ -23,7 +23,6 @@ namespace UnityEngine
 				if (p.Length != 3) continue;
 				string key = Uri.UnescapeDataString(p[1]), v = Uri.UnescapeDataString(p[2]);
 				if (p[0] == "i") s_values[key] = int.Parse(v, CultureInfo.InvariantCulture);
-				else if (p[0] == "f") s_values[key] = float.Parse(v, CultureInfo.InvariantCulture);
 				else s_values[key] = v;
 			}
 		}
@@ -32,18 +31,14 @@ namespace UnityEngine
 		{
 			if (s_file == null) return;
 			File.WriteAllLines(s_file, s_values.Select(kv =>
-				(kv.Value is int ? "i" : kv.Value is float ? "f" : "s") + "\t" + Uri.EscapeDataString(kv.Key) + "\t" +
+				(kv.Value is int ? "i" : "s") + "\t" + Uri.EscapeDataString(kv.Key) + "\t" +
 				Uri.EscapeDataString(Convert.ToString(kv.Value, CultureInfo.InvariantCulture))));
 		}
 
 		static void Set(string key, object value) { s_values[key] = value; Save(); }
 		public static void SetInt(string key, int value) { Set(key, value); }
-		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value ?? ""); }
 		public static int GetInt(string key, int defaultValue = 0) { return s_values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
-		public static float GetFloat(string key, float defaultValue = 0f) { return s_values.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
 		public static string GetString(string key, string defaultValue = "") { return s_values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
-		public static bool HasKey(string key) { return s_values.ContainsKey(key); }
-		public static void DeleteKey(string key) { if (s_values.Remove(key)) Save(); }
 	}
 }

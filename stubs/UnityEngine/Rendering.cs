@@ -91,17 +91,15 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
-		public Shader shader;
 		public Texture mainTexture;
 		internal Renderer owner;
 		Dictionary<string, Color> colors = new Dictionary<string, Color>();
 		Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>(), scales = new Dictionary<string, Vector2>();
 
 		public Material() { }
-		public Material(Shader shader) { this.shader = shader; }
 		public Material(Material source)
 		{
-			name = source.name; shader = source.shader; mainTexture = source.mainTexture;
+			name = source.name; mainTexture = source.mainTexture;
 			colors = new Dictionary<string, Color>(source.colors);
 			offsets = new Dictionary<string, Vector2>(source.offsets);
 			scales = new Dictionary<string, Vector2>(source.scales);
@@ -139,7 +137,6 @@ namespace UnityEngine
 	// `material` gives this renderer its own copy of the shared material on first use, as Unity does.
 	public class Renderer : Component
 	{
-		public bool enabled = true;
 		public Material[] sharedMaterials = { new Material() };
 		public Material material
 		{

@@ -30,7 +30,6 @@ namespace UnityEngine
 		public static bool QuitRequested { get; internal set; }
 		public static string DataFolder { get; private set; } = Path.Combine(Path.GetTempPath(), "jenga-data");
 		public static int Frame { get { return Time.frameCount; } }
-		public static IEnumerable<GameObject> AllGameObjects { get { return s_objects.Where(g => !g.m_destroyed).ToArray(); } }
 		public static List<T> AllComponents<T>()
 		{
 			var list = new List<T>();
@@ -78,8 +77,6 @@ namespace UnityEngine
 		}
 
 		public static void RegisterScene(int index, string name, Action<int> build) { s_scenes[index] = (name, build); }
-		public static void LoadLevel(int index) { Application.LoadLevel(index); }
-		public static void LoadLevel(string name) { Application.LoadLevel(name); }
 		internal static bool FindScene(ref int index, ref string name)
 		{
 			if (name != null) { string n = name; var e = s_scenes.FirstOrDefault(kv => kv.Value.name == n); if (e.Value.build == null) return false; index = e.Key; return true; }
@@ -432,6 +429,5 @@ namespace UnityEngine
 		public static void Key(KeyCode key) { Input.QueueKey(key); }
 		public static void KeyboardText(string text) { TouchScreenKeyboard.Answer(text); }
 		public static bool InputPending { get { return Input.Pending; } }
-		public static void SetScreen(int width, int height) { Screen.width = width; Screen.height = height; }
 	}
 }

@@ -67,7 +67,6 @@ namespace UnityEngine
 
 		void Wait() { try { m_task.Wait(); } catch (Exception) { } }
 		public bool isDone { get { Wait(); return true; } }
-		public float progress { get { return isDone ? 1f : 0f; } }
 		public string error { get { Wait(); return m_error; } }
 		public byte[] bytes { get { Wait(); return m_bytes; } }
 		public string text { get { Wait(); return Encoding.UTF8.GetString(m_bytes); } }

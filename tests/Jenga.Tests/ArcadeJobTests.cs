@@ -4,27 +4,15 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static HostDriver;
 
 // Issue 9 through the host: arcade (JOBS.md 7), the power-up shop and coins (8), each from a fresh data folder.
 [Collection("engine")]
 public class ArcadeJobTests : IDisposable
 {
-	static readonly StringWriter output = new StringWriter();
 	readonly string root = Path.Combine(Path.GetTempPath(), "jenga-arcade-" + Guid.NewGuid().ToString("N"));
 
 	public void Dispose() { try { Directory.Delete(root, true); } catch (IOException) { } }
-
-	static void Run(params string[] commands) { foreach (string c in commands) JengaHost.Execute(c, output); }
-
-	static bool Drawn(string textOrTexture) { return FrameRecorder.Items.Any(i => i.Texture == textOrTexture || i.Text == textOrTexture); }
-
-	static void Tap(float x, float y) { Run(string.Format(CultureInfo.InvariantCulture, "tap {0} {1}", x, y)); }
-
-	static void TapOn(string textOrTexture, int nth = 0)
-	{
-		Rect r = FrameRecorder.Items.Where(i => i.Texture == textOrTexture || i.Text == textOrTexture).ElementAt(nth).Rect;
-		Tap(r.x + r.width / 2, r.y + r.height / 2);
-	}
 
 	static T Game<T>() where T : Component { return GameObject.Find("GameControlObj").GetComponent<T>(); }
 

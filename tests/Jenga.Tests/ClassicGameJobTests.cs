@@ -1,41 +1,18 @@
 using System;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static HostDriver;
 
 // Issue 7 through the host: a classic game from the main menu to game over (JOBS.md 2, 3, 4, 5, 9, 10, 11),
 // each from a fresh data folder, and the rules they rest on.
 [Collection("engine")]
 public class ClassicGameJobTests : IDisposable
 {
-	static readonly StringWriter output = new StringWriter();
 	readonly string data = Path.Combine(Path.GetTempPath(), "jenga-classic-" + Guid.NewGuid().ToString("N"));
 
 	public void Dispose() { try { Directory.Delete(data, true); } catch (IOException) { } }
-
-	static void Run(params string[] commands) { foreach (string c in commands) JengaHost.Execute(c, output); }
-
-	static string F(string format, params object[] args) { return string.Format(CultureInfo.InvariantCulture, format, args); }
-
-	static bool Drawn(string textOrTexture) { return FrameRecorder.Items.Any(i => i.Texture == textOrTexture || i.Text == textOrTexture); }
-
-	static void Tap(Vector2 p) { Run(F("tap {0} {1}", p.x, p.y)); }
-
-	static void TapOn(string textOrTexture)
-	{
-		Rect r = FrameRecorder.Items.First(i => i.Texture == textOrTexture || i.Text == textOrTexture).Rect;
-		Tap(r.center);
-	}
-
-	static Vector2 OnScreen(Vector3 world) { Vector3 p = Camera.main.WorldToScreenPoint(world); return new Vector2(p.x, Screen.height - p.y); }
-
-	static bool Until(GamePhases phase)
-	{
-		for (int i = 0; i < 600 && GameFlow.gamePhase != phase; i++) EngineRuntime.Step();
-		return GameFlow.gamePhase == phase;
-	}
 
 	static TowerSetUp Tower { get { return GameFlow.towerSetUp; } }
 

@@ -1,28 +1,15 @@
 using System;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static HostDriver;
 
 // The start: the game booted through the host's scenes, driven by its commands.
 [Collection("engine")]
 public class HostTests
 {
-	static readonly StringWriter output = new StringWriter();
-
 	static string FreshFolder() { return Path.Combine(Path.GetTempPath(), "jenga-host-" + Guid.NewGuid().ToString("N")); }
-
-	static void Run(params string[] commands) { foreach (string c in commands) JengaHost.Execute(c, output); }
-
-	static bool Drawn(string textureOrText) { return FrameRecorder.Items.Any(i => i.Texture == textureOrText || i.Text == textureOrText); }
-
-	// Taps the middle of what the last frame drew with that texture or text.
-	static void TapOn(string textureOrText)
-	{
-		Rect r = FrameRecorder.Items.First(i => i.Texture == textureOrText || i.Text == textureOrText).Rect;
-		Run(string.Format(CultureInfo.InvariantCulture, "tap {0} {1}", r.x + r.width / 2, r.y + r.height / 2));
-	}
 
 	static void BootToMainMenu(string data)
 	{

@@ -1,10 +1,10 @@
 using System;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
 using UnityEngine;
 using Xunit;
+using static HostDriver;
 
 // Issue 11 through the host: online sign-in and registration, the lobby, an online turn and the friends list
 // (JOBS.md 17-20). Each player is a device (its own fresh data folder); the server stand-in runs in-process.
@@ -12,7 +12,6 @@ using Xunit;
 [Collection("engine")]
 public class OnlineJobTests : IDisposable
 {
-	static readonly StringWriter output = new StringWriter();
 	readonly string root = Path.Combine(Path.GetTempPath(), "jenga-online-jobs-" + Guid.NewGuid().ToString("N"));
 	readonly string oldServer = System.Environment.GetEnvironmentVariable("JENGA_SERVER");
 	readonly JengaServer server = new JengaServer();
@@ -29,16 +28,6 @@ public class OnlineJobTests : IDisposable
 		server.Stop();
 		System.Environment.SetEnvironmentVariable("JENGA_SERVER", oldServer);
 		try { Directory.Delete(root, true); } catch (IOException) { }
-	}
-
-	static void Run(params string[] commands) { foreach (string c in commands) JengaHost.Execute(c, output); }
-
-	static bool Drawn(string textOrTexture) { return FrameRecorder.Items.Any(i => i.Texture == textOrTexture || i.Text == textOrTexture); }
-
-	static void TapOn(string textOrTexture)
-	{
-		Rect r = FrameRecorder.Items.First(i => i.Texture == textOrTexture || i.Text == textOrTexture).Rect;
-		Run(string.Format(CultureInfo.InvariantCulture, "tap {0} {1}", r.x + r.width / 2, r.y + r.height / 2));
 	}
 
 	static OnlineMultiplayerManagerScript Mgr() { return GameObject.Find("ApplicationController").GetComponent<OnlineMultiplayerManagerScript>(); }

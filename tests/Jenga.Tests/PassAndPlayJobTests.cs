@@ -4,35 +4,15 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static HostDriver;
 
 // Issue 8 through the host: pass-and-play (JOBS.md 6) and the friend height marker (JOBS.md 13), from fresh data folders.
 [Collection("engine")]
 public class PassAndPlayJobTests : IDisposable
 {
-	static readonly StringWriter output = new StringWriter();
 	readonly string data = Path.Combine(Path.GetTempPath(), "jenga-pnp-" + Guid.NewGuid().ToString("N"));
 
 	public void Dispose() { try { Directory.Delete(data, true); } catch (IOException) { } }
-
-	static void Run(params string[] commands) { foreach (string c in commands) JengaHost.Execute(c, output); }
-
-	static bool Drawn(string textOrTexture) { return FrameRecorder.Items.Any(i => i.Texture == textOrTexture || i.Text == textOrTexture); }
-
-	static void Tap(float x, float y) { Run(string.Format(CultureInfo.InvariantCulture, "tap {0} {1}", x, y)); }
-
-	static Vector2 OnScreen(Vector3 world) { Vector3 p = Camera.main.WorldToScreenPoint(world); return new Vector2(p.x, Screen.height - p.y); }
-
-	static void TapOn(string textOrTexture)
-	{
-		Rect r = FrameRecorder.Items.First(i => i.Texture == textOrTexture || i.Text == textOrTexture).Rect;
-		Tap(r.x + r.width / 2, r.y + r.height / 2);
-	}
-
-	static bool Until(GamePhases phase)
-	{
-		for (int i = 0; i < 600 && GameFlow.gamePhase != phase; i++) EngineRuntime.Step();
-		return GameFlow.gamePhase == phase;
-	}
 
 	// The end of a brick that faces the camera (a tap there selects it, or pushes it out once selected).
 	static void TapEnd(BrickData brick)

@@ -1,17 +1,16 @@
 using System;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
+using static HostDriver;
 
 // Issue 10 through the host: main menu, leaderboards, achievements, settings, links, audio, metrics, rate-me
 // (JOBS.md 1, 14-16, 21-22, 24-25), each from a fresh data folder; the server stand-in in-process where a job needs it.
 [Collection("engine")]
 public class ServicesJobTests : IDisposable
 {
-	static readonly StringWriter output = new StringWriter();
 	readonly string root = Path.Combine(Path.GetTempPath(), "jenga-services-" + Guid.NewGuid().ToString("N"));
 	readonly string oldServer = System.Environment.GetEnvironmentVariable("JENGA_SERVER");
 	JengaServer server;
@@ -40,18 +39,6 @@ public class ServicesJobTests : IDisposable
 		server = new JengaServer();
 		server.Start(0, serverFile);
 		System.Environment.SetEnvironmentVariable("JENGA_SERVER", "http://127.0.0.1:" + server.Port + "/");
-	}
-
-	static void Run(params string[] commands) { foreach (string c in commands) JengaHost.Execute(c, output); }
-
-	static bool Drawn(string textOrTexture) { return FrameRecorder.Items.Any(i => i.Texture == textOrTexture || i.Text == textOrTexture); }
-
-	static void Tap(float x, float y) { Run(string.Format(CultureInfo.InvariantCulture, "tap {0} {1}", x, y)); }
-
-	static void TapOn(string textOrTexture)
-	{
-		Rect r = FrameRecorder.Items.First(i => i.Texture == textOrTexture || i.Text == textOrTexture).Rect;
-		Tap(r.x + r.width / 2, r.y + r.height / 2);
 	}
 
 	static T Menu<T>() where T : Component { return GameObject.Find("MenuController").GetComponent<T>(); }

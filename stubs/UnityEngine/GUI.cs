@@ -201,10 +201,11 @@ namespace UnityEngine
 		public Rect Rect;       // screen-dump coordinates (origin top left), after GUI.matrix
 		public string Text;
 		public string Texture;  // texture name
-		public string Style;    // GUIStyle.name of a label
+		public string Style;    // GUIStyle.name of a label; a renderer's colour and distance
 	}
 
-	// What the last frame drew, in draw order: queued meshes, scene GUIText/GUITexture (by z), then OnGUI output.
+	// What the last frame drew, in draw order: the main camera's touchable renderers (nearest first), queued meshes,
+	// scene GUIText/GUITexture (by z), then OnGUI output.
 	// Sounds: "clip@volume" per AudioSource.Play; Animations: "object:clip" per Animation.Play (since Reset).
 	public static class FrameRecorder
 	{
@@ -235,6 +236,38 @@ namespace UnityEngine
 			foreach (GUITexture t in EngineRuntime.AllComponents<GUITexture>())
 				if (t.enabled && t.texture != null) found.Add(Scene(t, "guitexture", null, t.texture.name));
 			Items.InsertRange(sceneAt, found.OrderBy(p => p.Key).Select(p => p.Value));
+			Items.InsertRange(0, Renderers());
+		}
+
+		// Each renderer with a box collider (what a ray from a touch can hit) in the main camera's layers: the screen
+		// rect of its box's corners, if all lie in front of the camera and the rect meets the screen.
+		static IEnumerable<FrameItem> Renderers()
+		{
+			Camera cam = Camera.main;
+			var found = new List<KeyValuePair<float, FrameItem>>();
+			if (cam == null) return new FrameItem[0];
+			foreach (Renderer r in EngineRuntime.AllComponents<Renderer>())
+			{
+				BoxCollider box = r.GetComponent<BoxCollider>();
+				if (box == null || (cam.cullingMask & (1 << r.gameObject.layer)) == 0) continue;
+				box.Box(out Obb b);
+				float x0 = float.MaxValue, y0 = float.MaxValue, x1 = float.MinValue, y1 = float.MinValue;
+				bool behind = false;
+				for (int i = 0; i < 8; i++)
+				{
+					Vector3 p = cam.WorldToScreenPoint(b.c + b.a0 * ((i & 1) == 0 ? -b.h.x : b.h.x) + b.a1 * ((i & 2) == 0 ? -b.h.y : b.h.y) + b.a2 * ((i & 4) == 0 ? -b.h.z : b.h.z));
+					behind |= p.z < cam.nearClipPlane;
+					x0 = Math.Min(x0, p.x); x1 = Math.Max(x1, p.x); y0 = Math.Min(y0, p.y); y1 = Math.Max(y1, p.y);
+				}
+				x0 = Math.Max(x0, 0); y0 = Math.Max(y0, 0); x1 = Math.Min(x1, Screen.width); y1 = Math.Min(y1, Screen.height);
+				if (behind || x0 >= x1 || y0 >= y1) continue;
+				float dist = (b.c - cam.transform.position).magnitude;
+				Color c = r.sharedMaterials[0].color;
+				found.Add(new KeyValuePair<float, FrameItem>(dist, new FrameItem { Kind = "renderer", Texture = r.gameObject.name,
+					Rect = new Rect(x0, Screen.height - y1, x1 - x0, y1 - y0),
+					Style = string.Format(CultureInfo.InvariantCulture, "colour {0:0.00},{1:0.00},{2:0.00} dist {3:0.0}", c.r, c.g, c.b, dist) }));
+			}
+			return found.OrderBy(p => p.Key).Select(p => p.Value);
 		}
 
 		static KeyValuePair<float, FrameItem> Scene(GUIElement e, string kind, string text, string tex)

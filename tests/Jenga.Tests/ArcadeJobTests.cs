@@ -46,14 +46,16 @@ public class ArcadeJobTests : IDisposable
 	}
 
 	// A player's turn: tap a brick, pull it out towards the camera, then tap it where it floats to drop it on top.
-	static void Turn(int brickId)
+	// The load (tightness) of the brick the tap selected, -1 for none.
+	static int Turn(int brickId)
 	{
 		BrickSelect select = Game<BrickSelect>();
 		GameFlow flow = Game<GameFlow>();
 		Vector3 p = OnScreen(Game<TowerSetUp>().newBricks[brickId]);
 		Tap(p.x, p.y);
 		Run("frames 30");
-		if (select.brickSelected == null) return;
+		if (select.brickSelected == null) return -1;
+		int load = select.brickSelected.load;
 		p = OnScreen(select.brickSelected);
 		Run(string.Format(CultureInfo.InvariantCulture, "drag {0} {1} {0} {2} 40", p.x, p.y, p.y + 110), "frames 90");
 		for (int tries = 0; tries < 4 && flow.GetGamePhase() == GamePhases.iREPLACE; tries++)
@@ -64,6 +66,7 @@ public class ArcadeJobTests : IDisposable
 			Tap(p.x, p.y);
 			Run("frames 60");
 		}
+		return load;
 	}
 
 	[Fact]
@@ -77,8 +80,14 @@ public class ArcadeJobTests : IDisposable
 		Assert.Equal(ETIMERMODE.eDown, clock.GetMode());
 
 		int[] bricks = { 13, 14, 9, 30, 31, 6, 7, 8, 21, 22 };
+		bool tightPaid = false;
 		for (int i = 0; i < bricks.Length && arcade.GetPlayerScore() < 1000; i++)
-			Turn(bricks[i]);
+		{
+			int before = arcade.GetPlayerCoinsEarned(), load = Turn(bricks[i]), paid = arcade.GetPlayerCoinsEarned() - before;
+			Assert.InRange(paid, new[] { 1, 1, 2, 4 }[load], new[] { 1, 1, 3, 4 }[load]);	// coins by the brick's tightness
+			tightPaid |= load == 3;
+		}
+		Assert.True(tightPaid);
 		int score = arcade.GetPlayerScore(), coins = arcade.GetPlayerCoinsEarned(), combo = arcade.GetComboSequence();
 		Assert.True(score >= 1000 && combo > 1 && coins > 60, score + " " + combo + " " + coins);
 		Assert.True(Drawn(score.ToString()) && Drawn("X" + combo) && Drawn(clock.GetString()));

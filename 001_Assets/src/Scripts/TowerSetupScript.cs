@@ -340,7 +340,7 @@ public class TowerSetUp : MonoBehaviour
 		currentLayer.approxChildren = 0;
 	}
 
-	// The brick leaves its layer (extracted): it is lifted, row -1.
+	// The brick leaves its layer (extracted): it is lifted, row -1, keeping its load until it is placed.
 	public virtual void BrickRemoveFromLayer(BrickData brick)
 	{
 		if (brick.row < 0)
@@ -358,7 +358,6 @@ public class TowerSetUp : MonoBehaviour
 		layer.hasCentreBrick = layer.slots[1];
 		cogCount[layer.id] = -1;
 		brick.row = -1;
-		brick.load = 0;
 		Brick_Tint(brick, 0);
 		Layer_VisualiseLoad(layer);
 		if (layer.id > 0)

@@ -133,10 +133,11 @@ namespace UnityEngine
 
 		static bool IsLive(MonoBehaviour b) { return !b.m_destroyed && b.m_enabled && b.m_go.activeInHierarchy; }
 
+		// Only behaviours live as the pass begins get the message: one enabled during the pass gets it next frame.
 		static void Broadcast(string message)
 		{
-			foreach (MonoBehaviour b in s_behaviours.ToArray())
-				if (b.m_started && IsLive(b))
+			foreach (MonoBehaviour b in s_behaviours.Where(b => b.m_started && IsLive(b)).ToArray())
+				if (IsLive(b))
 				{
 					if (message == "OnGUI") GUI.BeginOnGUI();
 					Invoke(b, message);

@@ -164,6 +164,9 @@ public class PassAndPlayJobTests : IDisposable
 		Run("tap 20 20", "wait 1");
 		Assert.False(Drawn("Ruler"));
 		Assert.False(Drawn("Dan 22"));
+
+		Run("tap 20 20", "wait 2");		// and shows again
+		Assert.True(Drawn("Ruler") && Drawn("Dan 22"));
 		Assert.Empty(EngineRuntime.Errors);
 	}
 }

@@ -132,7 +132,9 @@ public class OnlineJobTests : IDisposable
 		Assert.Equal("Bob", Mgr().GetGameOpponentDisplayName(OnlineGameType.MY_TURN, 0));
 		Run("quit");
 
-		Lobby("Bob");
+		Lobby("Bob");						// the waiting player learns of the match once
+		Assert.True(Drawn("Success! You're playing against\nAlice!"));
+		Run("tap 160 251", "frames 10");
 		Assert.True(Drawn("Their Turn"));
 		Assert.Equal(1, Mgr().GetNumberGamesWaitingTheirTurn());
 		Run("tap 274 276", "frames 10");
@@ -143,6 +145,11 @@ public class OnlineJobTests : IDisposable
 		Assert.True(Drawn("Alice has been added to your Jenga Friends list."));
 		Assert.True(ProfileManager.HaveFriendID(Account("Alice").GetProperty("Id").GetInt32()));
 		Assert.Empty(EngineRuntime.Errors);
+		Run("quit");
+
+		Lobby("Bob");
+		Assert.True(Drawn("Their Turn"));
+		Assert.False(Drawn("Success! You're playing against\nAlice!"));
 	}
 
 	[Fact]
@@ -159,6 +166,7 @@ public class OnlineJobTests : IDisposable
 		Run("quit");
 
 		Lobby("Bob");
+		Run("tap 160 251", "wait 1");				// OK to "Success! You're playing against Alice!"
 		Assert.True(Drawn("You have won the game against Alice!\nDo you want to see what happened?"));
 	}
 
@@ -227,6 +235,7 @@ public class OnlineJobTests : IDisposable
 		Run("quit");
 
 		Lobby("Bob");
+		Run("tap 160 251", "wait 1");				// OK to "Success! You're playing against Alice!"
 		Assert.True(Drawn("You have won the game against Alice!\nDo you want to see what happened?"));
 		Run("tap 80 267", "wait 2");
 		Assert.True(Drawn("You beat"));

@@ -222,7 +222,6 @@ public partial class OnlineMultiplayerManagerScript : MonoBehaviour
 			userOnlineGames.m_uniqueUserID = int.Parse(parse[1]);
 			userOnlineGames.m_searchingForRandomOpponent = parse[2] == "1";
 			userOnlineGames.m_successfullyOnline = true;
-			ForceGameRefresh();
 		}
 	}
 

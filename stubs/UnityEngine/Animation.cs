@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: legacy animation. Nothing moves: the component keeps its clip and play state (a clip
-// lasts `length` seconds of game time unless it loops), and each Play is noted in FrameRecorder.Animations as "object:clip".
+// lasts `length` seconds of game time unless it loops).
 namespace UnityEngine
 {
 	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4 }
@@ -27,7 +27,6 @@ namespace UnityEngine
 			if (clip == null) return false;
 			playing = true;
 			startedAt = Time.time;
-			FrameRecorder.Animations.Add(gameObject.name + ":" + clip.name);
 			return true;
 		}
 

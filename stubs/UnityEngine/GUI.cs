@@ -206,16 +206,15 @@ namespace UnityEngine
 
 	// What the last frame drew, in draw order: the main camera's touchable renderers (nearest first), queued meshes,
 	// scene GUIText/GUITexture (by z), then OnGUI output.
-	// Sounds: "clip@volume" per AudioSource.Play; Animations: "object:clip" per Animation.Play (since Reset).
+	// Sounds: "clip@volume" per AudioSource.Play (since Reset).
 	public static class FrameRecorder
 	{
 		public static List<FrameItem> Items = new List<FrameItem>();
 		public static List<string> Sounds = new List<string>();
-		public static List<string> Animations = new List<string>();
 		static List<FrameItem> meshes = new List<FrameItem>();
 		static int sceneAt;
 
-		internal static void EngineReset() { Items.Clear(); Sounds.Clear(); Animations.Clear(); meshes.Clear(); sceneAt = 0; }
+		internal static void EngineReset() { Items.Clear(); Sounds.Clear(); meshes.Clear(); sceneAt = 0; }
 
 		internal static void QueueMesh(FrameItem item) { meshes.Add(item); }
 

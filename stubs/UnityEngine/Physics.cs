@@ -65,10 +65,8 @@ namespace UnityEngine
 		public Vector3 position { get => transform.position; set => transform.position = value; }
 		public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
 
-		public void AddForce(Vector3 f) { m_Force += f; WakeUp(); }
-		public void AddRelativeForce(Vector3 f) => AddForce(transform.rotation * f);
-		public void AddTorque(Vector3 t) { m_Torque += t; WakeUp(); }
-		public void AddRelativeTorque(Vector3 t) => AddTorque(transform.rotation * t);
+		public void AddRelativeForce(Vector3 f) { m_Force += transform.rotation * f; WakeUp(); }
+		public void AddRelativeTorque(Vector3 t) { m_Torque += transform.rotation * t; WakeUp(); }
 		public void AddRelativeTorque(float x, float y, float z) => AddRelativeTorque(new Vector3(x, y, z));
 		public void MovePosition(Vector3 p) { transform.position = p; WakeUp(); }
 		public void Sleep() { m_Sleeping = true; m_Velocity = Vector3.zero; m_AngularVelocity = Vector3.zero; }

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 using static HostDriver;
 
-// Issue 9 through the host: arcade (JOBS.md 7), the power-up shop and coins (8), each from a fresh data folder.
+// Through the host: an arcade game, the power-up shop and coins, each from a fresh data folder.
 [Collection("engine")]
 public class ArcadeJobTests : IDisposable
 {

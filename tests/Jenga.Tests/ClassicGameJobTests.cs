@@ -5,8 +5,8 @@ using UnityEngine;
 using Xunit;
 using static HostDriver;
 
-// Issue 7 through the host: a classic game from the main menu to game over (JOBS.md 2, 3, 4, 5, 9, 10, 11),
-// each from a fresh data folder, and the rules they rest on.
+// Through the host: a classic game from the main menu to game over (setup, help picture, turns, collapse, camera,
+// pause, tutorial), each from a fresh data folder, and the rules they rest on.
 [Collection("engine")]
 public class ClassicGameJobTests : IDisposable
 {
@@ -262,6 +262,7 @@ public class ClassicGameJobTests : IDisposable
 		Assert.Equal(25, ProfileManager.GetBestScoreForLeaderboard(EProfileLeaderboard.CLASSIC));
 		Assert.Equal("Ann", ProfileManager.GetBestNameForLeaderboard(EProfileLeaderboard.CLASSIC));
 		Assert.Equal(20, ProfileManager.GetLocalLeaderboardItemScore(EProfileLeaderboard.CLASSIC, 9));
+		Assert.True(ProfileManager.GetLocalLeaderboardItemTime(EProfileLeaderboard.CLASSIC, 9) < 2f);	// faster than the default 20
 	}
 
 	[Fact]

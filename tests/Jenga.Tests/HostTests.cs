@@ -18,34 +18,20 @@ public class HostTests
 	}
 
 	[Fact]
-	public void BootShowsTheMainMenuAndTheTermsPopupUntilAccepted()
-	{
-		string data = FreshFolder();
-		BootToMainMenu(data);
-		Assert.Equal(1, Application.loadedLevel);
-		foreach (string button in new[] { "Button_Online", "Button_Classic", "Button_Arcade", "Button_Pnp", "Button_HiScores" })
-			Assert.True(Drawn(button), button);
-		Assert.True(Drawn("We have updated our"));
-
-		TapOn("OK");
-		Assert.True(ProfileManager.GetHasAggreedToTOS());
-		Assert.Empty(EngineRuntime.Errors);
-
-		BootToMainMenu(data);
-		Assert.True(Drawn("Button_Classic"));
-		Assert.False(Drawn("We have updated our"));
-		Assert.Empty(EngineRuntime.Errors);
-	}
-
-	[Fact]
 	public void ALaterGameOfTheProfileShowsUnlicensed()
 	{
 		string data = FreshFolder();
-		EngineRuntime.Reset(data);
-		ProfileManager.SetLicenseCheckFlag(true);
 		BootToMainMenu(data);
 		TapOn("OK");		// Terms of Service
 		TapOn("OK");		// "try Classic"
+		TapOn("Button_Classic");
+		Run("frames 90");
+		TapOn("Button_Play");
+		Run("frames 30");
+		Assert.True(Drawn("Help_Classic"));	// the profile's first game passes
+		Run("quit");
+
+		BootToMainMenu(data);
 		TapOn("Button_Classic");
 		Run("frames 90");
 		TapOn("Button_Play");

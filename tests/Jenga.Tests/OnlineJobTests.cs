@@ -6,8 +6,7 @@ using UnityEngine;
 using Xunit;
 using static HostDriver;
 
-// Issue 11 through the host: online sign-in and registration, the lobby, an online turn and the friends list
-// (JOBS.md 17-20). Each player is a device (its own fresh data folder); the server stand-in runs in-process.
+// Through the host: online sign-in and registration, the lobby, an online turn and the friends list. Each player is a device (its own fresh data folder); the server stand-in runs in-process.
 // Coordinates are those of host/examples/online-*.txt.
 [Collection("engine")]
 public class OnlineJobTests : IDisposable
@@ -177,6 +176,21 @@ public class OnlineJobTests : IDisposable
 		Run("tap 252 32", "frames 30", "tap 150 132", "frames 30", "type Nobody", "tap 50 165", "tap 29 218", "wait 2");
 		Assert.True(Drawn("It looks like Nobody has not played Jenga Online yet.\nInvite them?"));
 		Assert.Equal(0, Mgr().GetUserNumberActiveGames());
+	}
+
+	[Fact]
+	public void AnOpponentWithEveryGameSlotInUseCannotBeChallenged()
+	{
+		server.Stop();							// Erin already plays as many games as the server allows
+		string games = string.Join(",", Enumerable.Range(1, JengaServer.MAX_ACTIVE_GAMES).Select(i => "{\"Id\":" + i + ",\"PlayerOne\":1,\"PlayerTwo\":2,\"Turn\":2}"));
+		File.WriteAllText(Path.Combine(root, "server.json"), "{\"NextUserId\":3,\"NextGameId\":11,\"Accounts\":[{\"Id\":1,\"Name\":\"Erin\",\"Email\":\"\",\"Device\":\"e\"},"
+			+ "{\"Id\":2,\"Name\":\"Finn\",\"Email\":\"\",\"Device\":\"f\"}],\"Games\":[" + games + "]}");
+		server.Start(server.Port, Path.Combine(root, "server.json"));
+		Register("Gail");
+		Run("tap 252 32", "frames 30", "tap 150 132", "frames 30", "type Erin", "tap 50 165", "tap 29 218", "wait 4");
+		Assert.True(Drawn("Erin has no more free game slots."));
+		Assert.Equal(0, Mgr().GetUserNumberActiveGames());
+		Assert.Equal(JengaServer.MAX_ACTIVE_GAMES, JsonDocument.Parse(File.ReadAllText(Path.Combine(root, "server.json"))).RootElement.GetProperty("Games").GetArrayLength());
 	}
 
 	[Fact]

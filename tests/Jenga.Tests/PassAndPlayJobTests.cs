@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 using static HostDriver;
 
-// Issue 8 through the host: pass-and-play (JOBS.md 6) and the friend height marker (JOBS.md 13), from fresh data folders.
+// Through the host: pass-and-play and the friend height marker, from fresh data folders.
 [Collection("engine")]
 public class PassAndPlayJobTests : IDisposable
 {

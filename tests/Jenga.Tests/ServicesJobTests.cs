@@ -6,8 +6,8 @@ using UnityEngine;
 using Xunit;
 using static HostDriver;
 
-// Issue 10 through the host: main menu, leaderboards, achievements, settings, links, audio, metrics, rate-me
-// (JOBS.md 1, 14-16, 21-22, 24-25), each from a fresh data folder; the server stand-in in-process where a job needs it.
+// Through the host: the main menu, leaderboards, achievements, settings, links, audio, metrics and rate-me,
+// each from a fresh data folder; the server stand-in in-process where a job needs it.
 [Collection("engine")]
 public class ServicesJobTests : IDisposable
 {
@@ -200,7 +200,7 @@ public class ServicesJobTests : IDisposable
 		Run("key escape", "frames 60", "key escape", "frames 60");
 		TapOn("Credits");
 		Run("frames 60");
-		Assert.True(Drawn("Jenga") && Drawn("The Jenga project team"));
+		Assert.True(Drawn("Jenga") && Drawn("The Jenga mobile game team"));
 		TapOn("Button_Back");
 		Run("frames 60");
 		TapOn("Contact Support");

@@ -19,13 +19,10 @@ public static class _SIPLATFORM
 }
 
 // System information plug-in. Members that stand for a device or OS service (screenshots, photo album,
-// reachability, ads, retention) are plain stand-ins: they act on the data folder or record the request.
+// reachability, ads, retention) are plain stand-ins: they act on the data folder or do nothing.
 public class SysInfoLibPlugin : MonoBehaviour
 {
 	public const string DEFAULT_SERVER = "http://127.0.0.1:8650/";
-
-	// Device-service requests (ads, retention), recorded in order.
-	public static List<string> ServiceRequests = new List<string>();
 
 	static Queue<string> openURLRequests = new Queue<string>();
 	static int screenshotRequested;
@@ -109,11 +106,11 @@ public class SysInfoLibPlugin : MonoBehaviour
 		File.Copy(SI_GetLastScreenshotFilename(), Path.Combine(album, "Jenga_" + DateTime.Now.ToString("yyyyMMdd_HHmmss_fff") + ".png"), true);
 	}
 
-	//ads and retention: recorded; no ad network, so nothing is ever cached
-	public static void SI_AppsfireCacheInterstitial() { ServiceRequests.Add("AppsfireCacheInterstitial"); }
+	//ads and retention: no ad network, so nothing is ever cached or shown
+	public static void SI_AppsfireCacheInterstitial() { }
 	public static bool SI_AppsfireGetIsInterstitialCached() { return false; }
-	public static void SI_AppsfireShowInterstitial() { ServiceRequests.Add("AppsfireShowInterstitial"); }
-	public static void SI_FANCacheInterstitial(bool bMPVersion) { ServiceRequests.Add("FANCacheInterstitial " + (bMPVersion ? "MP" : "SP")); }
-	public static void SI_FANShowInterstitial(bool bMPVersion) { ServiceRequests.Add("FANShowInterstitial " + (bMPVersion ? "MP" : "SP")); }
-	public static void UpdateRetentionData() { ServiceRequests.Add("UpdateRetentionData"); }
+	public static void SI_AppsfireShowInterstitial() { }
+	public static void SI_FANCacheInterstitial(bool bMPVersion) { }
+	public static void SI_FANShowInterstitial(bool bMPVersion) { }
+	public static void UpdateRetentionData() { }
 }

@@ -45,6 +45,7 @@ public partial class OnlineMultiplayerManagerScript : UnityEngine.MonoBehaviour
 
 			//the server didnt respond
 			SetError(5);
+			onlineFindOpponentFailed = true;
 		} else {
 			//the server responsed, but we have to check to make sure the server response is valid
 
@@ -91,11 +92,11 @@ public partial class OnlineMultiplayerManagerScript : UnityEngine.MonoBehaviour
 						}
 			}
 			
+		}
 		   	SetState(OnlineMgrState.Offline);
 
 		   	if (clientGameObject)
 		   		clientGameObject.SendMessage("OnlineCheckRandomOpponentAvailableCallback",onlineOpponentFoundInDB);
-		}
 	}
 
 	public IEnumerator OnlineSetProfileUserName(String nextUsername_displayed, String nextUserEmail_displayed)

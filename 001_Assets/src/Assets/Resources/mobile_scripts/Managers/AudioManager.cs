@@ -161,8 +161,17 @@ public class AudioManager : MonoBehaviour {
 					//available
 					workingChannel = 0;
 					for (; workingChannel < MAX_CHANNELS; workingChannel ++) {
-						if (sfxPlayerChannels[workingChannel].m_mustComplete == false) {
+						if (!sfxPlayerChannels[workingChannel].m_soundSource.isPlaying) {
 							break;
+						}
+					}
+
+					if (workingChannel >= MAX_CHANNELS) {
+						workingChannel = 0;
+						for (; workingChannel < MAX_CHANNELS; workingChannel ++) {
+							if (sfxPlayerChannels[workingChannel].m_mustComplete == false) {
+								break;
+							}
 						}
 					}
 

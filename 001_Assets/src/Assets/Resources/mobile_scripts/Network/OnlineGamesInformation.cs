@@ -139,6 +139,11 @@ public class OnlineGamesInformation {
 		string opponentName, string opponentDisplayName, string opponentEmail, 
 		bool towerCollapsed, int towerHeight, int winnerID, bool newRandom)
 	{
+		// when the list is full, the oldest game (last after sorting) is replaced
+		if (m_numberGames[(int)gameType] >= m_gamesList[(int)gameType].m_games.Length) {
+			m_numberGames[(int)gameType]--;
+			m_totalNumberGames--;
+		}
 		m_gamesList[(int)gameType].m_games[m_numberGames[(int)gameType]] = new OnlineGame();
 		m_gamesList[(int)gameType].m_games[m_numberGames[(int)gameType]].m_gameID = gameID;
 		m_gamesList[(int)gameType].m_games[m_numberGames[(int)gameType]].m_playerOneID = m_uniqueUserID;

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 [System.Serializable]
@@ -462,7 +463,7 @@ public class Leaderboard : UIObject {
                         int playerRank = int.Parse(array[1]);
                         string playerName = array[2];
                         int playerScore = int.Parse(array[3]);
-                        float playerTime = float.Parse(array[4]);
+                        float playerTime = float.Parse(array[4], CultureInfo.InvariantCulture);
                         SetUserTitle(playerName, playerRank, playerScore, playerTime);
                     }
                     if (flag1) {
@@ -533,7 +534,7 @@ public class Leaderboard : UIObject {
                         int playerRank = int.Parse(array[1]);
                         string playerName = array[2];
                         int playerScore = int.Parse(array[3]);
-                        float playerTime = float.Parse(array[4]);
+                        float playerTime = float.Parse(array[4], CultureInfo.InvariantCulture);
                         SetUserTitle(playerName, playerRank, playerScore, playerTime);
                     }
                     if (flag1) {
@@ -616,7 +617,7 @@ public class Leaderboard : UIObject {
         return ConvertTimeFloatToTimeString(a);
     }
     private static float ConvertFloatStringToTimeFloat(string timeString) {
-        float a = float.Parse(timeString);
+        float a = float.Parse(timeString, CultureInfo.InvariantCulture);
         int f = (int)Mathf.Floor(a);
         float frac = a - f;
         a = f + frac * 60 * 0.01f;

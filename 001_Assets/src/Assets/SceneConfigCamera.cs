@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 
 //-=-=-=-=-=-=-=
 
@@ -13,9 +14,9 @@ public class SceneConfigCamera : SceneModifier
 	{
 		string[] split = null;
 		split = sParameters.Split(("/")[0]);
-		Camera.main.nearClipPlane = float.Parse(split[0]);
-		Camera.main.farClipPlane = float.Parse(split[1]);
-		Camera.main.fieldOfView = float.Parse(split[2]);
+		Camera.main.nearClipPlane = float.Parse(split[0], CultureInfo.InvariantCulture);
+		Camera.main.farClipPlane = float.Parse(split[1], CultureInfo.InvariantCulture);
+		Camera.main.fieldOfView = float.Parse(split[2], CultureInfo.InvariantCulture);
 	}
 	
 	//-=-=-=-=-=-=-=

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 
 public class SceneConfigLensFlare : SceneModifier
 {
@@ -20,11 +21,11 @@ public class SceneConfigLensFlare : SceneModifier
 		
 		pFlare = (Flare)Resources.Load("Environments/04_Beach/" + split[0], typeof(Flare));		//-- load the Flare
 		
-		pFlareObject.transform.position = new Vector3(float.Parse(split[1]),float.Parse(split[2]),float.Parse(split[3]));	//-- positionate
+		pFlareObject.transform.position = new Vector3(float.Parse(split[1], CultureInfo.InvariantCulture),float.Parse(split[2], CultureInfo.InvariantCulture),float.Parse(split[3], CultureInfo.InvariantCulture));	//-- positionate
 		pLensFlare = (LensFlare)pFlareObject.AddComponent(typeof(LensFlare));				//-- make it a lens flare
 		pLensFlare.flare = pFlare;															//-- set the flare
-		pLensFlare.brightness = float.Parse(split[4]);										//-- set data
-		pLensFlare.color = new Color(float.Parse(split[5])/255.0f,float.Parse(split[6])/255.0f,float.Parse(split[7])/255.0f,float.Parse(split[8])/255.0f);	//-- set data
+		pLensFlare.brightness = float.Parse(split[4], CultureInfo.InvariantCulture);										//-- set data
+		pLensFlare.color = new Color(float.Parse(split[5], CultureInfo.InvariantCulture)/255.0f,float.Parse(split[6], CultureInfo.InvariantCulture)/255.0f,float.Parse(split[7], CultureInfo.InvariantCulture)/255.0f,float.Parse(split[8], CultureInfo.InvariantCulture)/255.0f);	//-- set data
 		
 		StaticBatchingUtility.Combine(pFlareObject);
 		

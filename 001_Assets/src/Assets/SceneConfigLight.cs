@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 
 //-=-=-=-=-=-=-=
 
@@ -18,8 +19,8 @@ public class SceneConfigLight : SceneModifier
 		pLightObject = Environment.GetLightObject();
 		if (pLightObject)
 		{
-			pLightObject.transform.position = new Vector3(float.Parse(split[0]),float.Parse(split[1]),float.Parse(split[2]));
-			pLightObject.transform.rotation = Quaternion.Euler(float.Parse(split[3]),float.Parse(split[4]),float.Parse(split[5]));
+			pLightObject.transform.position = new Vector3(float.Parse(split[0], CultureInfo.InvariantCulture),float.Parse(split[1], CultureInfo.InvariantCulture),float.Parse(split[2], CultureInfo.InvariantCulture));
+			pLightObject.transform.rotation = Quaternion.Euler(float.Parse(split[3], CultureInfo.InvariantCulture),float.Parse(split[4], CultureInfo.InvariantCulture),float.Parse(split[5], CultureInfo.InvariantCulture));
 		}
 	}
 	

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 
 public class SoundProp : SceneModifier
 {
@@ -92,13 +93,13 @@ public class SoundProp : SceneModifier
 		
 		split = sParameters.Split(("/")[0]);
 		
-		fMinVolume = float.Parse(split[2]);
-		fMaxVolume = float.Parse(split[3]);
-		fMinPitch  = float.Parse(split[4]);
-		fMaxPitch  = float.Parse(split[5]);
+		fMinVolume = float.Parse(split[2], CultureInfo.InvariantCulture);
+		fMaxVolume = float.Parse(split[3], CultureInfo.InvariantCulture);
+		fMinPitch  = float.Parse(split[4], CultureInfo.InvariantCulture);
+		fMaxPitch  = float.Parse(split[5], CultureInfo.InvariantCulture);
 		
-		fMinPlayDelay = float.Parse(split[6]);
-		fMaxPlayDelay = float.Parse(split[7]);
+		fMinPlayDelay = float.Parse(split[6], CultureInfo.InvariantCulture);
+		fMaxPlayDelay = float.Parse(split[7], CultureInfo.InvariantCulture);
 		
 		
 		pAudioSource = (AudioSource)gameObject.AddComponent(typeof(AudioSource));		

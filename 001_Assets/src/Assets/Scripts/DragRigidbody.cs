@@ -276,6 +276,8 @@ public class DragRigidbody : MonoBehaviour
 			ray = Camera.main.ScreenPointToRay (inputMgr.InpMgr_GetTouchPos (0));
 			if (colplane.Raycast (ray, out distance))
 				newPoint = ray.GetPoint (distance);
+			else
+				newPoint = pointOnPlanePrev;
 			
 			// constraints do not work for ground placement
 			// constrain x, y, z

@@ -368,6 +368,7 @@ public class GUIFriendsListScript : MonoBehaviour {
 					if(string.IsNullOrEmpty(pPages[iPageIndex].friendDataWWW.text) || 
 						!onlineMgrScript.CheckValidReturnedProtocolHeader(pPages[iPageIndex].friendDataWWW.text))
 					{
+						pPages[iPageIndex].numberFriends = 0;
 						pPages[iPageIndex].eState = EFriendPageState.AVAILABLE;
 						pPages[iPageIndex].updateButtons = false;
 						return;

@@ -68,7 +68,7 @@ public class GUIRegistrationScript : MonoBehaviour
 			clickedButton = RegButtonIDs.REGISTER;
 			verifyingUserName = true;
 			parentScript.DefinePopup(PopupMessageType.REGISTERING, null, PopupType.NOTICE, PopupSize.SMALL);
-			StartCoroutine(onlineMgrScript.CheckUsernameAvailable(editUserName, editUserEmail, uniqueDeviceID));
+			StartCoroutine(onlineMgrScript.CheckUsernameAvailable("gc_" + editUserName, editUserEmail, uniqueDeviceID));
 		}
 		else if (!taskMgrScript.disableFacebook)
 		{
@@ -395,6 +395,10 @@ public class GUIRegistrationScript : MonoBehaviour
 					{
 						parentScript.DefinePopup(PopupMessageType.REGISTER_USING_FACEBOOK, null, PopupType.YES_NO_IMGCONFIRM, PopupSize.SMALL);
 					}
+					else
+					{
+						parentScript.ClosePopup();
+					}
 				}
 				else
 				{
@@ -588,7 +592,7 @@ public class GUIRegistrationScript : MonoBehaviour
 							ProfileManager.SetEmailMessageDisplayed(setFlag: false);
 						}
 						parentScript.DefinePopup(PopupMessageType.CONNECTING_JENGA_ONLINE, null, PopupType.NOTICE, PopupSize.SMALL);
-						StartCoroutine(onlineMgrScript.ConnectToServer(editUserName, editUserEmail, uniqueDeviceID));
+						onlineMgrScript.StartCoroutine(onlineMgrScript.ConnectToServer(editUserName, editUserEmail, uniqueDeviceID));
 						EndScene();
 						parentScript.SetupAsynchMultiplayer();
 					}

@@ -372,7 +372,10 @@ public class GameFlow : MonoBehaviour
 				}
 				else
 				{
-					arcadeScript.GameEndedFromTowerTopple();	// GroundPlane skips iTOPPLE, where this is done
+					if (gamePreviousPhase != GamePhases.iTOPPLE)
+					{
+						arcadeScript.GameEndedFromTowerTopple();	// GroundPlane skips iTOPPLE, where this is done
+					}
 					arcadeScript.enabled = false;
 					SetGamePhase(GamePhases.iCHECKGAMERESULT);
 				}

@@ -433,7 +433,7 @@ public partial class OnlineMultiplayerManagerScript : MonoBehaviour
 			SetCurrentOpponent(int.Parse(parse[1]), parse[2]);
 			userOnlineGames.m_gameMoveCount = int.Parse(parse[3]);
 			userOnlineGames.m_towerHeight = int.Parse(parse[4]);
-			userOnlineGames.m_gameRunningTime = float.Parse(parse[5], CultureInfo.InvariantCulture) / 60f;	// seconds; the game timer takes minutes
+			userOnlineGames.m_gameRunningTime = float.Parse(parse[5], CultureInfo.InvariantCulture);
 			SetEarnedXp(parse, 6);
 			gameWasResigned = parse[11] == "1";
 			userOnlineGames.m_gameEndedByTowerCollapse = parse[10] == "1";

@@ -136,8 +136,8 @@ public class GameTimer : MonoBehaviour
 
 	public virtual void SetFloatTotalSeconds(float total)
 	{
-		iMinutes = (int) total;
-		fSeconds = (total - iMinutes) * 60f;
+		iMinutes = (int) (total / 60f);
+		fSeconds = total - iMinutes * 60f;
 	}
 
 	public virtual void Main()

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 public partial class OnlineMultiplayerManagerScript : MonoBehaviour {
@@ -74,7 +75,7 @@ public partial class OnlineMultiplayerManagerScript : MonoBehaviour {
                 pSplitString=pGameUpdateWWW.text.Split(',');
                 numberGames=int.Parse(pSplitString[0]);
                 if(numberGames==1) { // server okay
-                    refreshAfterVal=float.Parse(pSplitString[1]);
+                    refreshAfterVal=float.Parse(pSplitString[1],CultureInfo.InvariantCulture);
                     if(refreshAfterVal>0) {
                         if(ShouldRefreshOnlyOnPush()) // refresh abit slower to reduce connections and speed up
                             gameRefreshAfterValue=Mathf.Max((refreshAfterVal*4),300f);
@@ -385,15 +386,15 @@ public partial class OnlineMultiplayerManagerScript : MonoBehaviour {
                                 }
                                 else if(pSplitInner[j].Contains("USERXP=")) {
                                     pSplitInner[j]=pSplitInner[j].Replace("USERXP=",string.Empty);
-                                    pTempOpponentUserXP=float.Parse(pSplitInner[j]);
+                                    pTempOpponentUserXP=float.Parse(pSplitInner[j],CultureInfo.InvariantCulture);
                                 }
                                 else if(pSplitInner[j].Contains("PREVXP=")) {
                                     pSplitInner[j]=pSplitInner[j].Replace("PREVXP=",string.Empty);
-                                    pTempOpponentPrevUserXP=float.Parse(pSplitInner[j]);
+                                    pTempOpponentPrevUserXP=float.Parse(pSplitInner[j],CultureInfo.InvariantCulture);
                                 }
                                 else if(pSplitInner[j].Contains("NEXTXP=")) {
                                     pSplitInner[j]=pSplitInner[j].Replace("NEXTXP=",string.Empty);
-                                    pTempOpponentNextUserXP=float.Parse(pSplitInner[j]);
+                                    pTempOpponentNextUserXP=float.Parse(pSplitInner[j],CultureInfo.InvariantCulture);
                                 }
                                 else if(pSplitInner[j].Contains("LEVELLED_UP=")) {
                                     pSplitInner[j]=pSplitInner[j].Replace("LEVELLED_UP=",string.Empty);

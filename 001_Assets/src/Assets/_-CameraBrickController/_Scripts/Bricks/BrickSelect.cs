@@ -299,6 +299,9 @@ public class BrickSelect
         if ((this.brickSelected != null)) {
             this.Clear_Selected();
         }
+        if (brick == null) {
+            return;
+        }
         this.DebugRigidBody(brick);
         this.brickSelected = brick;
         this.brickSelectedID = brickSelected.id;

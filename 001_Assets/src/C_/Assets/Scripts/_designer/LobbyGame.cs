@@ -299,11 +299,11 @@ public class LobbyGame
 		{
 			m_gameButtons[3].SetEnabled(enableResignButton);
 		}
+		SetGameEnable(true, true, true);
 		if (m_gameButtons[4]!=null)
 		{
 			m_gameButtons[4].SetEnabled(enableNudgeButton);
 		}
-		SetGameEnable(true, true, true);
 	}
 	
 	public virtual void AddToCollection(ScreenCollection collection)
@@ -341,6 +341,8 @@ public class LobbyGame
 		m_winnerMessage.SetEnabled(gameInfo.m_winnerMessage.m_enabled);
 		SetOpponentName(gameInfo.m_opponentName.m_text);
 		m_opponentName.SetEnabled(gameInfo.m_opponentName.m_enabled);
+		SetOpponentRank(gameInfo.m_opponentRank.m_text);
+		m_opponentRank.SetEnabled(gameInfo.m_opponentRank.m_enabled);
 		m_winsAndLossesText.m_text = gameInfo.m_winsAndLossesText.m_text;
 		m_winsAndLossesText.SetEnabled(gameInfo.m_winsAndLossesText.m_enabled);
 		m_towerHeight.m_text = gameInfo.m_towerHeight.m_text;

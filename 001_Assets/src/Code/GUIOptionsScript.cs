@@ -757,7 +757,7 @@ public class GUIOptionsScript : MonoBehaviour
 			}
 			case OptionsScreenType.CLASSIC_TIPS_1:
 			{
-				helpScreenTexture = TextureUtil.LoadTexture((!offsetiPad) ? "Tips_Classic1" : "iPad_Tips_Classic2");
+				helpScreenTexture = TextureUtil.LoadTexture((!offsetiPad) ? "Tips_Classic1" : "iPad_Tips_Classic1");
 				break;
 			}
 			case OptionsScreenType.CLASSIC_TIPS_2:
@@ -872,9 +872,10 @@ public class GUIOptionsScript : MonoBehaviour
 		int offset = 0;
 		for (int i = 0; i < fileSize - 7; i++)
 		{
-			if (i == fileSize - 8 || (textLines[i] == 13 && textLines[i + 1] == 10)) //we hit the end of the file or the new line characters
+			bool lineBreak = i < fileSize - 8 && textLines[i] == 13 && textLines[i + 1] == 10;
+			if (lineBreak || (i == fileSize - 8 && offset <= i)) //we hit the end of the file or the new line characters
 			{
-				resultArray[globalLineIndex] = System.Text.Encoding.ASCII.GetString(textLines, offset, i - offset);
+				resultArray[globalLineIndex] = System.Text.Encoding.ASCII.GetString(textLines, offset, (lineBreak || textLines[i] == 10 ? i : i + 1) - offset);
 				globalLineIndex++;
 				offset = i + 2;
 			}

@@ -451,7 +451,7 @@ public class Leaderboard : UIObject {
                     var array = text.Split(new char[] { ',' });
                     int j = 0;
                     bool flag2;
-                    if (array.Length < 1) {
+                    if (array.Length < 2 && array[0] != "0") {
                         flag1 = true;
                     } else if (array[0] == "0") {
                         flag2 = true;
@@ -522,7 +522,7 @@ public class Leaderboard : UIObject {
                     var array = text.Split(new char[] { ',' });
                     int j = 0;
                     bool flag2;
-                    if (array.Length < 1) {
+                    if (array.Length < 2 && array[0] != "0") {
                         flag1 = true;
                     } else if (array[0] == "0") {
                         flag2 = true;

@@ -64,7 +64,7 @@ public class UISliderObject : UIObject
 		m_value = Mathf.Clamp( value, m_minValue, m_maxValue );
 		
 		m_sliderThumb.m_position.x = m_sliderSelectableRegion.x +
-			( ( m_sliderSelectableRegion.width ) * ( m_value / m_maxValue ) ) -
+			( ( m_sliderSelectableRegion.width ) * Mathf.InverseLerp( m_minValue, m_maxValue, m_value ) ) -
 				m_thumbHalfWidth;
 	}
 
@@ -114,7 +114,7 @@ public class UISliderObject : UIObject
 			{
 				float requiredPos = ( inputData.m_position.x - m_sliderSelectableRegion.x ) /
 					m_sliderSelectableRegion.width;
-				float lerped = Mathf.Lerp(m_value, requiredPos*100.0f, 0.2f);
+				float lerped = Mathf.Lerp(m_value, m_minValue + requiredPos * (m_maxValue - m_minValue), 0.2f);
 				SetValue( lerped );
 			}
 		}

@@ -104,8 +104,8 @@ public class UITextureObject : UIObject
 			{
 				if( m_rotation > 0 || m_rotation < 0 )
 				{
-					rotationPivot.x = m_position.x + (m_position.width * 0.5f);
-					rotationPivot.y = m_position.y + (m_position.height * 0.5f);
+					rotationPivot.x = position.x + (position.width * 0.5f);
+					rotationPivot.y = position.y + (position.height * 0.5f);
 					GUIUtility.RotateAroundPivot( m_rotation, rotationPivot );
 				}
 				

@@ -116,7 +116,7 @@ public class ReplacePrepare : MonoBehaviour
 			brick.obj.transform.position = vec;
 			
 		    brick.obj.rigidbody.rotation = 
-		        Quaternion.Slerp( brick.obj.rigidbody.rotation, quat, ( timer - 50) / 10.0f );
+		        Quaternion.Slerp( brick.obj.rigidbody.rotation, quat, ( timer - 10) / 10.0f );
 	    }
 
 		if ( timer > 25 )

@@ -508,6 +508,7 @@ public class Replace : MonoBehaviour
 					brickReplace.obj.transform.position = brickReplace.obj.transform.position + (Vector3)(brickGuide.obj.transform.localToWorldMatrix.GetColumn(2) * 1.1f);
 				}
 			}
+			brickSelect.EndTouchColliders();
 		}
 		Vector3 vector2 = default(Vector3);
 		vector2 = brickGuide.obj.transform.eulerAngles;

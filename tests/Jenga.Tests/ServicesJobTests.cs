@@ -96,6 +96,7 @@ public class ServicesJobTests : IDisposable
 		TapOn("Yes");
 		Run("frames 30");
 		Assert.True(EngineRuntime.QuitRequested);
+		Assert.Empty(EngineRuntime.Errors);
 	}
 
 	const string Scores = @"{ ""Scores"": [

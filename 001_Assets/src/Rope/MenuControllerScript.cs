@@ -472,6 +472,7 @@ public class MenuControllerScript : MonoBehaviour
 		{
 			imageScale = 1.0f;
 			imageYPos = 300;
+			popupImage  = this.popupOnlineImage;
 			imageXPos = (taskMgrScript.UIWidth*0.5f) - (popupImage.width*TaskManagerScript.uiScaleFactor.x*0.5f);
 		}
 		else if(currentPopupMessageType == PopupMessageType.ACCEPT_TOS)

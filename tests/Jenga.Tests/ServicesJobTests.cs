@@ -156,6 +156,9 @@ public class ServicesJobTests : IDisposable
 		Tap(160, 240);
 		TapOn("Achievement_TWENTY1_LAYERS");
 		Assert.True(Drawn("To unlock: In a Classic game, leave 5 layers standing on a single block."));
+		Run("key escape", "frames 60");		// the back key closes the description and stays on the list
+		Assert.False(Drawn("To unlock: In a Classic game, leave 5 layers standing on a single block."));
+		Assert.NotNull(Menu<GUIAchievementsScript>());
 	}
 
 	[Fact]

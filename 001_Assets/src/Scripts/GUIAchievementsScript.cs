@@ -115,6 +115,7 @@ public class GUIAchievementsScript : MonoBehaviour
 				for (int i = 0; i < achivementButtons.Length; i++)
 					achivementButtons[i].m_hoveredOver = false;
 			}
+			bool popupWasShown = displayingPopup;
 			if (Input.GetKeyUp(KeyCode.Escape))
 			{
 				if (!displayingPopup)
@@ -151,7 +152,7 @@ public class GUIAchievementsScript : MonoBehaviour
 			else if (uiInput.m_released)
 				StopDisplayingPopup();
 			
-			else if (Input.GetKeyUp(KeyCode.Escape))
+			else if (Input.GetKeyUp(KeyCode.Escape) && !popupWasShown)
 			{
 				transitioningOut = true;
 				for (int i = 0; i < achivementButtons.Length; i++)

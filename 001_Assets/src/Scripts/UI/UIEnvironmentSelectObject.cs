@@ -181,7 +181,10 @@ public class UIEnvironmentSelectObject : UIObject {
 		        for( int i = 0; i < m_numEnvironments; ++i)  
 		        { 
 		            m_environments[i].Move( offset); 
+		            m_environmentsNamesTexture[i].Move( offset); 
+		            m_environmentsUnlockMessage[i].Move( offset); 
 		        } 
+		        m_lockedTexture.Move( offset); 
 		    }
 		 
 		 public override void Draw () 

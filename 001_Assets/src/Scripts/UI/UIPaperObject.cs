@@ -253,8 +253,8 @@ using UnityEngine;
 		        } 
 		        else 
 		        { 
-		            topHeight = 0; 
-		            topWidth = 0; 
+		            topHeight = (paperTop != null) ? (paperTop.height * Controls.uiScaleFactor.y) : 0; 
+		            topWidth = (paperTop != null) ? (paperTop.width * Controls.uiScaleFactor.x) : 0; 
 		        } 
 		         
 		        if( m_haveBottom) 
@@ -269,8 +269,8 @@ using UnityEngine;
 		        } 
 		        else 
 		        { 
-		            botHeight = 0; 
-		            botWidth = 0; 
+		            botHeight = (paperBottom != null) ? (paperBottom.height * Controls.uiScaleFactor.y) : 0; 
+		            botWidth = (paperBottom != null) ? (paperBottom.width * Controls.uiScaleFactor.x) : 0; 
 		        } 
 		         
 		        if(m_numberMiddleSections > 0) 
@@ -289,8 +289,8 @@ using UnityEngine;
 		        } 
 		        else 
 		        { 
-		            midHeight = 0; 
-		            midWidth = 0; 
+		            midHeight = (paperMiddle != null) ? (paperMiddle.height * Controls.uiScaleFactor.y) : 0; 
+		            midWidth = (paperMiddle != null) ? (paperMiddle.width * Controls.uiScaleFactor.x) : 0; 
 		        } 
 		         
 		         

@@ -377,7 +377,7 @@ public class TextureUtil : MonoBehaviour
 		{
 			Debug.LogError("MATERIAL: Error: Failed to load any res version of " + sFilename);
 		}
-		Texture2D tTex = LoadTexture(sFilename);
+		Texture2D tTex = (Texture2D)Resources.Load("Textures/" + sFilename, typeof(Texture2D));
 		if(tTex && retval != null)
 		{
 			retval.mainTexture = tTex;

@@ -99,8 +99,8 @@ public class FacebookUtil
 	{
 		if (result.Error != null)
 		{
-			Debug.LogError("FacebookUtil:  Callback_AccountInfoResult ERROR (trying again):" + result.Error);
-			GetAccountInfo();
+			Debug.LogError("FacebookUtil:  Callback_AccountInfoResult ERROR:" + result.Error);
+			isWaitingForResult_AccountInfo = false;
 			return;
 		}
 		
@@ -200,7 +200,7 @@ public class FacebookUtil
 			return(0);
 		}
 		
-		int iFriendCount = accountInfo_friendsArray.GetLength(0);
+		int iFriendCount = (accountInfo_friendsArray == null) ? 0 : accountInfo_friendsArray.GetLength(0);
 		return(iFriendCount);
 	}
 

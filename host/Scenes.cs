@@ -95,6 +95,7 @@ public static class Scenes
 		Camera osd = osdCam.GetComponent<Camera>();
 		osd.orthographic = true;
 		osd.depth = 1;
+		osd.clearFlags = CameraClearFlags.Depth;
 		osd.cullingMask = 1 << 9;
 
 		// The table top is the plane y = 0, on which TowerSetUp stands the first layer.
@@ -104,6 +105,7 @@ public static class Scenes
 
 		GameObject camLight = Make("CamLight", typeof(Light));
 		GameObject dirLight = Make("Directional light", typeof(Light));
+		dirLight.GetComponent<Light>().type = LightType.Directional;
 		dirLight.transform.rotation = Quaternion.Euler(50, -30, 0);
 
 		WakeTogether(control, mainCam, osdCam, ground, camLight, dirLight);

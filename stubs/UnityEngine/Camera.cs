@@ -4,6 +4,8 @@ using System;
 
 namespace UnityEngine
 {
+	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+
 	public class Camera : Behaviour
 	{
 		float m_Aspect = -1f;
@@ -15,6 +17,7 @@ namespace UnityEngine
 		public float orthographicSize = 5f;
 		public float depth;
 		public int cullingMask = -1;
+		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 		public Rect rect = new Rect(0, 0, 1, 1);
 
 		public static Camera main

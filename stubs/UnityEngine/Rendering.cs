@@ -152,8 +152,11 @@ namespace UnityEngine
 	public class MeshRenderer : Renderer { }
 	public class SkinnedMeshRenderer : Renderer { }
 
+	public enum LightType { Spot = 0, Directional = 1, Point = 2 }
+
 	public class Light : Behaviour
 	{
+		public LightType type = LightType.Point;
 		public float intensity = 1;
 	}
 

@@ -71,7 +71,7 @@ public static class Scenes
 	{
 		GameObject control = Make("GameControlObj", typeof(GameFlow), typeof(GameTimer), typeof(TowerSetUp), typeof(TowerStateCache),
 			typeof(PassNPlay), typeof(ArcadeScript), typeof(Approx), typeof(BrickSelect), typeof(DragRigidbody), typeof(Intro), typeof(Replace),
-			typeof(Topple), typeof(InputMgr), typeof(e), typeof(ReplacePrepare), typeof(MoveRecorder), typeof(ReplayMove));
+			typeof(Topple), typeof(InputMgr), typeof(ExtractPhase), typeof(ReplacePrepare), typeof(MoveRecorder), typeof(ReplayMove));
 
 		GameObject osdText = EngineRuntime.CreatePrefab("OSDText");
 		osdText.AddComponent<GUIText>().font = Asset<Font>("Fonts/FuturBol_32");

@@ -45,7 +45,7 @@ public class OSDElements : MonoBehaviour
 	/// Stuff to use in our program.
 	GameFlow gameFlow;
 	BrickSelect brickSelect;
-	e extract;
+	ExtractPhase extract;
 	TowerSetUp towerSetUpScript;
 	
 	///===================================================///
@@ -500,7 +500,7 @@ public class OSDElements : MonoBehaviour
 		gameFlow = (GameFlow)GameObject.Find("GameControlObj").GetComponent(typeof(GameFlow));
 		towerSetUpScript = (TowerSetUp)(GameObject.Find("GameControlObj").GetComponent(typeof(TowerSetUp)));
 		brickSelect = (BrickSelect)(GameObject.Find("GameControlObj").GetComponent(typeof(BrickSelect)));
-		extract = (e)(GameObject.Find("GameControlObj").GetComponent(typeof(e)));
+		extract = (ExtractPhase)(GameObject.Find("GameControlObj").GetComponent(typeof(ExtractPhase)));
 		
 		///=============================================///
 		/// Init the quads.

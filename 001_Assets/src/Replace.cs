@@ -26,7 +26,7 @@ public class Replace : MonoBehaviour
 	public static MasterCamera camMaster;
 
 	[NonSerialized]
-	public static e extract;
+	public static ExtractPhase extract;
 
 	[NonSerialized]
 	public static UserCamera userCamera;
@@ -82,7 +82,7 @@ public class Replace : MonoBehaviour
 		approx = (Approx)GetComponent(typeof(Approx));
 		inputMgr = (InputMgr)GetComponent(typeof(InputMgr));
 		dragRigidbody = (DragRigidbody)GetComponent(typeof(DragRigidbody));
-		extract = (e)GetComponent(typeof(e));
+		extract = (ExtractPhase)GetComponent(typeof(ExtractPhase));
 		camMaster = (MasterCamera)Camera.main.GetComponent(typeof(MasterCamera));
 		userCamera = (UserCamera)Camera.main.GetComponent(typeof(UserCamera));
 		zoomCamera = (ZoomCamera)Camera.main.GetComponent(typeof(ZoomCamera));

@@ -3,7 +3,7 @@ using UnityEngine;
 public class ReplayMove : MonoBehaviour {
 
 	public static GameFlow gameFlow;
-	public static e extract;
+	public static ExtractPhase extract;
 	public static TowerStateCache towerStateCache;
 	public static TowerSetUp towerSetUp;
 	public static Approx approx;
@@ -32,7 +32,7 @@ public class ReplayMove : MonoBehaviour {
 	{
 		
 		gameFlow	= (GameFlow)GameObject.Find("GameControlObj").GetComponent(typeof(GameFlow));
-		extract		= (e)GameObject.Find("GameControlObj").GetComponent(typeof(e));
+		extract		= (ExtractPhase)GameObject.Find("GameControlObj").GetComponent(typeof(ExtractPhase));
 		
 		towerStateCache	= (TowerStateCache)GameObject.Find("GameControlObj").GetComponent(typeof(TowerStateCache));
 		towerSetUp	= 	(TowerSetUp)GameObject.Find("GameControlObj").GetComponent(typeof(TowerSetUp));

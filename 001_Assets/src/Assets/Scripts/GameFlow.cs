@@ -59,7 +59,7 @@ public class GameFlow : MonoBehaviour
 	public static Intro intro;
 
 	[NonSerialized]
-	public static e extract;
+	public static ExtractPhase extract;
 
 	[NonSerialized]
 	public static ReplacePrepare transition;
@@ -107,7 +107,7 @@ public class GameFlow : MonoBehaviour
 		brickSelect = (BrickSelect)GetComponent(typeof(BrickSelect));
 		dragRigidbody = (DragRigidbody)GetComponent(typeof(DragRigidbody));
 		intro = (Intro)GetComponent(typeof(Intro));
-		extract = (e)GetComponent(typeof(e));
+		extract = (ExtractPhase)GetComponent(typeof(ExtractPhase));
 		transition = (ReplacePrepare)GetComponent(typeof(ReplacePrepare));
 		replace = (Replace)GetComponent(typeof(Replace));
 		topple = (Topple)GetComponent(typeof(Topple));

@@ -21,7 +21,7 @@ public class OSDArcade : MonoBehaviour
 
 	public BrickSelect brickSelect;
 
-	public e extract;
+	public ExtractPhase extract;
 
 	public GyroCam gyroCam;
 
@@ -250,7 +250,7 @@ public class OSDArcade : MonoBehaviour
 		this.inpMgr = (InputMgr)GameObject.Find("GameControlObj").GetComponent(typeof(InputMgr));
 		this.arcadeScript = (ArcadeScript)GameObject.Find("GameControlObj").GetComponent(typeof(ArcadeScript));
 		this.brickSelect = (BrickSelect)GameObject.Find("GameControlObj").GetComponent(typeof(BrickSelect));
-		this.extract = (e)GameObject.Find("GameControlObj").GetComponent(typeof(e));
+		this.extract = (ExtractPhase)GameObject.Find("GameControlObj").GetComponent(typeof(ExtractPhase));
 		this.gyroCam = (GyroCam)Camera.main.GetComponent(typeof(GyroCam));
 		isMacScreen = this.taskMgrScript.UIScreenSize == ScreenSize.GAME_SCREEN_MAC;
 		this.scoreOSDText = OSDMeshUtils.CreateText("TEST", OSDArcade.OSDLayer);

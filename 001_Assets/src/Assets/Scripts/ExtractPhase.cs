@@ -1,7 +1,7 @@
 using UnityEngine;
 
 [System.Serializable]
-public class e : MonoBehaviour
+public class ExtractPhase : MonoBehaviour
 {
     
     

@@ -152,7 +152,7 @@ namespace UnityEngine
 	public class MeshRenderer : Renderer { }
 	public class SkinnedMeshRenderer : Renderer { }
 
-	public enum LightType { Spot = 0, Directional = 1, Point = 2 }
+	public enum LightType { Directional = 1, Point = 2 }
 
 	public class Light : Behaviour
 	{
